@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class Node : MonoBehaviour
+{
+    public Section Owner
+    {
+        get
+        {
+            // Returns null unless the node is a direct child of a Section.
+            return transform.parent.GetComponent<Section>();
+        }
+    }
+
+    SphereCollider m_radius;
+    /// <summary>
+    /// Width is the collider's diameter. A SphereCollider is added if missing, and only its radius
+    /// is used.
+    /// </summary>
+    public float Width
+    {
+        get
+        {
+            if (m_radius == null)
+                m_radius = GetComponent<SphereCollider>();
+            if (m_radius == null)
+                m_radius = gameObject.AddComponent<SphereCollider>();
+
+            return 2.0f * m_radius.radius;
+        }
+    }
+
+    void OnDrawGizmos()
+    {
+        Gizmos.color = Color.cyan * 0.7f;
+        Gizmos.DrawWireSphere(transform.position, Width / 2.0f);
+        Gizmos.DrawSphere(transform.position, 0.15f);
+    }
+}
