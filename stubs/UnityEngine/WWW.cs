@@ -1,0 +1,63 @@
+// Stand-in for the Unity engine's WWW: GET, or POST with headers, to http and file URLs, done in the background.
+using System;
+using System.Collections;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWW : IDisposable
+    {
+        private static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        private readonly Task m_task;
+        private string m_text = "";
+        private string m_error;
+
+        public string url { get; private set; }
+
+        public WWW(string url) : this(url, null, null) { }
+
+        public WWW(string url, byte[] postData, Hashtable headers)
+        {
+            this.url = url;
+            m_task = Task.Run(() => Fetch(postData, headers));
+        }
+
+        private async Task Fetch(byte[] postData, Hashtable headers)
+        {
+            try
+            {
+                var uri = new Uri(url);
+                if (uri.IsFile)
+                {
+                    m_text = File.ReadAllText(uri.LocalPath);
+                    return;
+                }
+                var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, uri);
+                if (postData != null) request.Content = new ByteArrayContent(postData);
+                if (headers != null)
+                    foreach (DictionaryEntry h in headers)
+                        if (!request.Headers.TryAddWithoutValidation((string)h.Key, (string)h.Value) && request.Content != null)
+                            request.Content.Headers.TryAddWithoutValidation((string)h.Key, (string)h.Value);
+                HttpResponseMessage response = await s_client.SendAsync(request);
+                m_text = await response.Content.ReadAsStringAsync();
+                if (!response.IsSuccessStatusCode) m_error = (int)response.StatusCode + " " + response.ReasonPhrase;
+            }
+            catch (Exception e)
+            {
+                m_error = e.InnerException?.Message ?? e.Message;
+            }
+        }
+
+        public bool isDone { get { return m_task.IsCompleted; } }
+        public string error { get { return isDone ? m_error : null; } }
+        public string text { get { return isDone ? m_text : ""; } }
+        public float progress { get { return isDone ? 1f : 0f; } }
+
+        /// <summary>Blocks until the request ends (tests use it to avoid racing the background request).</summary>
+        public bool Wait(int milliseconds) { return m_task.Wait(milliseconds); }
+
+        public void Dispose() { }
+    }
+}
