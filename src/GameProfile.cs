@@ -369,4 +369,11 @@ public class GameProfile : ScriptableObject
 		ResetPlayerPrefs();
 		SavePlayerPrefs();
 	}
+
+	/// <summary>
+	/// Aliased as k by the profile loaders.
+	/// </summary>
+	public static class Keys
+	{
+	}
 }

@@ -246,5 +246,5 @@ namespace UnityEngine
     public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+    public sealed class RequireComponent : Attribute { internal readonly Type m_type; public RequireComponent(Type type) { m_type = type; } }
 }

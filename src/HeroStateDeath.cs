@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The hero's death state.
+/// </summary>
+public class HeroStateDeath : Fsm<Character>.StateBase
+{
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Goal: repair a number of towers.
+/// </summary>
+public class RepairedTowers : VictoryCondition
+{
+    public int TowersToRepair;
+    public int CurrentTowersRepaired;
+}
