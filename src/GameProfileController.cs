@@ -78,7 +78,7 @@ public class GameProfileController : MonoBehaviour
 	
 	void Update ()
 	{
-		if (m_timer > (AutosaveTime * 1000))
+		if (m_timer > AutosaveTime)
 		{
 			if(Data == null)
 			{

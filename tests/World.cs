@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +23,35 @@ public abstract class WorldTest : IDisposable
     {
         Host.Clear();
         if (File.Exists(PrefsPath)) File.Delete(PrefsPath);
+    }
+
+    /// <summary>Sets an inspector field, private ones included, as the editor's scene would.</summary>
+    protected static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new ArgumentException("No field " + field + " on " + target.GetType());
+    }
+
+    protected static T Get<T>(object target, string field)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return (T)f.GetValue(target);
+        }
+        throw new ArgumentException("No field " + field + " on " + target.GetType());
+    }
+
+    /// <summary>A component on an inactive object: set its fields, then Activate wakes it.</summary>
+    protected static T MakeInactive<T>(string name = null) where T : Component
+    {
+        var go = new GameObject(name ?? typeof(T).Name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
     }
 
     /// <summary>A new scene object with the given component.</summary>

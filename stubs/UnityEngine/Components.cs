@@ -15,6 +15,8 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = "";
+            InitSerialized(so);
+            World.s_assets.Add(so);
             MethodInfo awake = type.GetMethod("Awake", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
             awake?.Invoke(so, null);
             return so;

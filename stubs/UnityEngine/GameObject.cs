@@ -81,6 +81,7 @@ namespace UnityEngine
                 if (GetComponent(r.m_type) == null) AddComponent(r.m_type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_gameObject = this;
+            InitSerialized(c);
             m_components.Add(c);
             if (activeInHierarchy) c.OnActivated();
             return c;

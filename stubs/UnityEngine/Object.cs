@@ -140,6 +140,28 @@ namespace UnityEngine
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 
+        /// <summary>What Unity's serializer does to a new object: no serialized string, array, list or
+        /// [Serializable] field stays null.</summary>
+        internal static void InitSerialized(object obj, int depth = 0)
+        {
+            if (depth > 6) return;
+            for (Type t = obj.GetType(); t != null && t != typeof(object) && Array.IndexOf(s_engineBases, t) < 0 && t != typeof(ScriptableObject); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f) || f.GetValue(obj) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(obj, "");
+                    else if (ft.IsArray) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object value = Activator.CreateInstance(ft);
+                        f.SetValue(obj, value);
+                        InitSerialized(value, depth + 1);
+                    }
+                }
+        }
+
         internal static object CopyValue(object value, Dictionary<object, object> map)
         {
             if (value == null) return null;

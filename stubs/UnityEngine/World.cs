@@ -16,6 +16,8 @@ namespace UnityEngine
         internal static string s_pendingLevel;
         internal static AsyncOperation s_pendingOperation;
         internal static int s_frame;
+        /// <summary>Assets made at run time; they end with the world.</summary>
+        internal static readonly List<Object> s_assets = new List<Object>();
 
         private class Invocation { public MonoBehaviour Owner; public string Method; public float Due; public float Repeat; }
 
@@ -226,6 +228,8 @@ namespace UnityEngine
         {
             foreach (GameObject root in s_roots.ToArray()) if (Object.Alive(root)) DestroyNow(root);
             s_roots.Clear();
+            foreach (Object asset in s_assets) asset.m_destroyed = true;
+            s_assets.Clear();
             s_destroyQueue.Clear();
             s_invokes.Clear();
             s_coroutines.Clear();
