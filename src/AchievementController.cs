@@ -1,17 +1,30 @@
 using UnityEngine;
 
 /// <summary>
-/// The player's achievements.
+/// The player's achievements, kept in the profile.
 /// </summary>
 public class AchievementController : MonoBehaviour
 {
+    private static AchievementController m_instance;
+
     public static AchievementController Instance
     {
-        get { throw new System.NotImplementedException(); }
+        get { return m_instance; }
     }
 
+    void Awake()
+    {
+        m_instance = this;
+    }
+
+    /// <summary>
+    /// Clears every achievement.
+    /// </summary>
     public void Reset()
     {
-        throw new System.NotImplementedException();
+        if (GameProfileController.Instance == null) return;
+
+        GameProfileController.Instance.Data.Achievements = 0;
+        GameProfileController.Instance.SaveProfile();
     }
 }

@@ -5,8 +5,11 @@ using UnityEngine;
 /// </summary>
 public class BattleLog : MonoBehaviour
 {
+    public UILabel LevelLabel;
+
     public void SetLevel(LevelName p_level)
     {
-        throw new System.NotImplementedException();
+        if (LevelLabel != null)
+            LevelLabel.text = Localization.Localize(p_level.GetSceneName());
     }
 }

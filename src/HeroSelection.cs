@@ -7,8 +7,12 @@ public class HeroSelection : MonoBehaviour
 {
     public MonoBehaviour HeroStats;
 
+    /// <summary>
+    /// Chooses HeroController's default pair of heroes again.
+    /// </summary>
     public static void ResetChosenHeroes()
     {
-        throw new System.NotImplementedException();
+        HeroController.PrimaryHero = Character.CharacterName.Mordecai;
+        HeroController.SecondaryHero = Character.CharacterName.Rigby;
     }
 }

@@ -1,12 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// The tutorials of the first levels.
+/// The tutorials of the first levels; each one is shown until the profile marks it done.
 /// </summary>
 public class TutorialController : MonoBehaviour
 {
+    /// <summary>
+    /// Makes every tutorial show again.
+    /// </summary>
     public static void ResetTutorials()
     {
-        throw new System.NotImplementedException();
+        if (GameProfileController.Instance == null) return;
+
+        GameProfileController.Instance.Data.ResetTutorial();
+        GameProfileController.Instance.SaveProfile();
     }
 }

@@ -1,12 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Opens web pages for buttons.
+/// Opens web pages (store, legal) for buttons.
 /// </summary>
 public class UrlButtonComponent : MonoBehaviour
 {
     public static void OpenURL(string p_url)
     {
-        throw new System.NotImplementedException();
+        Application.OpenURL(p_url);
     }
 }

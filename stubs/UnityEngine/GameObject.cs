@@ -79,7 +79,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(r.m_type) == null) AddComponent(r.m_type);
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (Component)Create(type);
             c.m_gameObject = this;
             InitSerialized(c);
             m_components.Add(c);

@@ -54,9 +54,13 @@ namespace UnityEngine
 
         private static object Invoke(MonoBehaviour target, MethodInfo method, object value)
         {
+            ParameterInfo[] ps = method.GetParameters();
+            // A value the parameter cannot take leaves an optional parameter at its default.
+            if (ps.Length == 1 && ps[0].IsOptional && (value == null ? ps[0].ParameterType.IsValueType : !ps[0].ParameterType.IsInstanceOfType(value)))
+                value = ps[0].DefaultValue;
             try
             {
-                return method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { value });
+                return method.Invoke(target, ps.Length == 0 ? null : new[] { value });
             }
             catch (TargetInvocationException e)
             {

@@ -107,7 +107,7 @@ namespace UnityEngine
             foreach (Component c in source.m_components)
             {
                 if (c is Transform || !Alive(c)) continue;
-                var cc = (Component)Activator.CreateInstance(c.GetType(), true);
+                var cc = (Component)Create(c.GetType());
                 cc.m_gameObject = copy;
                 copy.m_components.Add(cc);
                 map[c] = cc;
@@ -119,6 +119,14 @@ namespace UnityEngine
                 copy.transform.m_children.Add(childCopy.transform);
             }
             return copy;
+        }
+
+        /// <summary>A script without a parameterless constructor is made without running one.</summary>
+        internal static object Create(Type type)
+        {
+            if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                return Activator.CreateInstance(type, true);
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
         }
 
         private static readonly Type[] s_engineBases = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform) };

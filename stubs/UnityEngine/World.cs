@@ -234,6 +234,7 @@ namespace UnityEngine
             s_invokes.Clear();
             s_coroutines.Clear();
             s_pendingLevel = null;
+            if (s_pendingOperation != null) s_pendingOperation.m_done = true;
             s_pendingOperation = null;
             s_frame = 0;
         }
