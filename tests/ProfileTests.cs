@@ -11,13 +11,7 @@ public class ProfileTests : WorldTest
         return profile;
     }
 
-    private static GameProfileController StartController(GameProfile data)
-    {
-        var controller = MakeInactive<GameProfileController>("_GameProfileController");
-        Set(controller, "m_data", data);
-        controller.gameObject.SetActive(true);
-        return controller;
-    }
+    private static GameProfileController StartController(GameProfile data) { return Scenes.Profile(data); }
 
     [Fact]
     public void ControllerLoadsTheSavedProfileAndKeepsOneInstanceAcrossScenes()

@@ -134,7 +134,6 @@ namespace UnityEngine
         private static void CopyFields(Component from, Component to, Dictionary<object, object> map)
         {
             if (from is Behaviour b) ((Behaviour)to).m_enabled = b.m_enabled;
-            to.name = from.name;
             for (Type t = from.GetType(); t != null && Array.IndexOf(s_engineBases, t) < 0; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (IsSerialized(f) || f.DeclaringType.Namespace == "UnityEngine")
