@@ -55,6 +55,7 @@ namespace UnityEngine
                 if (mb.m_started && Runs(mb)) Messages.Send(mb, "Update", null, false);
             RunInvokes();
             RunCoroutines(false);
+            SendMouseOver();
             foreach (GameObject go in SceneObjects())
                 if (go.activeInHierarchy)
                     foreach (Component c in go.m_components.ToArray())
@@ -63,6 +64,21 @@ namespace UnityEngine
                 if (mb.m_started && Runs(mb)) Messages.Send(mb, "LateUpdate", null, false);
             RunCoroutines(true);
             EndOfFrame();
+        }
+
+        private static Collider s_mouseOver;
+
+        /// <summary>OnMouseEnter and OnMouseExit on the collider under the mouse, seen by the main camera.</summary>
+        private static void SendMouseOver()
+        {
+            Camera cam = Camera.main;
+            Collider over = null;
+            if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, Mathf.Infinity, Physics.DefaultRaycastLayers))
+                over = hit.collider;
+            if (over == s_mouseOver) return;
+            if (s_mouseOver != null) s_mouseOver.gameObject.SendMessage("OnMouseExit", null, SendMessageOptions.DontRequireReceiver);
+            s_mouseOver = over;
+            if (over != null) over.gameObject.SendMessage("OnMouseEnter", null, SendMessageOptions.DontRequireReceiver);
         }
 
         private static bool Runs(MonoBehaviour mb) { return Object.Alive(mb) && mb.enabled && mb.gameObject.activeInHierarchy; }
@@ -237,6 +253,7 @@ namespace UnityEngine
             if (s_pendingOperation != null) s_pendingOperation.m_done = true;
             s_pendingOperation = null;
             s_frame = 0;
+            s_mouseOver = null;
         }
     }
 }
