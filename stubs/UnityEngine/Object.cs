@@ -160,7 +160,7 @@ namespace UnityEngine
                     if (ft == typeof(string)) f.SetValue(obj, "");
                     else if (ft.IsArray) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(ft));
-                    else if (ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                     {
                         object value = Activator.CreateInstance(ft);
                         f.SetValue(obj, value);
@@ -187,7 +187,7 @@ namespace UnityEngine
                 foreach (object item in (IList)value) list.Add(CopyValue(item, map));
                 return list;
             }
-            if (type.IsSerializable && !(value is Delegate) && !(value is IDictionary))
+            if (type.IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate) && !(value is IDictionary))
             {
                 object copy = Activator.CreateInstance(type, true);
                 for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
