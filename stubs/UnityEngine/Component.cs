@@ -26,6 +26,15 @@ namespace UnityEngine
         public T[] GetComponents<T>() where T : Component { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return m_gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : Component { return m_gameObject.GetComponentsInChildren<T>(); }
+        public T GetComponentInParent<T>() where T : Component
+        {
+            for (Transform t = transform; t != null; t = t.m_parent)
+            {
+                T found = t.gameObject.GetComponent<T>();
+                if (found != null) return found;
+            }
+            return null;
+        }
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 
         public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
