@@ -47,6 +47,7 @@ public class GameController : MonoBehaviour
     private LevelName m_level;
     private EventTracker m_eventTracker = new EventTracker();
     private HeroHudController m_hudController;
+    private bool m_standbyResting;
 
     public static GameController Instance
     {
@@ -178,14 +179,15 @@ public class GameController : MonoBehaviour
         GameEventController.RegisterForEvent(gameObject, GameEventType.All, "TrackEvent");
     }
 
-    void Start()
-    {
-        // The standby hero regains health off the field; its state machine exists once it started.
-        m_standbyHero.SetRestoreState(StandbyRegenPerSecond);
-    }
-
     void Update()
     {
+        // The standby hero regains health off the field; its state machine exists once it started.
+        if (!m_standbyResting)
+        {
+            m_standbyResting = true;
+            m_standbyHero.SetRestoreState(StandbyRegenPerSecond);
+        }
+
         if (m_state == States.Start && Time.frameCount > m_startFrame)
         {
             m_state = States.Play;

@@ -397,8 +397,9 @@ public class Hero : Character
         // outermost level is tried first.
         Character l_enemy = (p_base.transform.parent.parent.GetComponent<Character>() ?? p_base.transform.parent.GetComponent<Character>()) ?? p_base.transform.GetComponent<Character>();
 
-        // While the wall is up, only a MiniBaseEnemy can be selected from a base click.
-        if(GameController.Instance.WallIsUp && l_enemy != null && l_enemy.SelfCharacterName != CharacterName.MiniBaseEnemy)
+        // While the wall is up, only a MiniBaseEnemy can be selected from a base click; a click on
+        // the enemy base itself is a click on the wall, handled below.
+        if(GameController.Instance.WallIsUp && l_enemy != null && l_enemy.SelfCharacterName != CharacterName.MiniBaseEnemy && l_enemy.SelfCharacterName != CharacterName.BaseEnemy)
         {
             return;
         }

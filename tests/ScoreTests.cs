@@ -84,4 +84,22 @@ public class ScoreTests : WorldTest
         scores.SetCurrentLevel(LevelName.Summer_4_4);
         Assert.Equal(70, scores.GetTimeScore());
     }
+
+    [Fact]
+    public void KillsScoreTheirRewardOnlyWhileCaptureIsOn()
+    {
+        LevelScoreController scores = Controller(Entry(LevelName.Fall_1_1));
+        Character minion = Make<Character>();
+        minion.m_stats = Level.Stats(10, 1, rewardScore: 30);
+        GameEventController.FireEvent(GameEventType.MinionKilled, minion);
+        GameEventController.FireEvent(GameEventType.BossKilled, minion);
+        GameEventController.FireEvent(GameEventType.LevelUp, 2, minion);
+        Assert.Equal(60, scores.GetKillScore());
+        scores.ToggleCapture();
+        GameEventController.FireEvent(GameEventType.TowerDestroyed, minion);
+        Assert.Equal(60, scores.GetKillScore());
+        scores.ToggleCapture(true);
+        GameEventController.FireEvent(GameEventType.BaseDestroyed, minion);
+        Assert.Equal(90, scores.GetKillScore());
+    }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -25,27 +24,6 @@ public abstract class WorldTest : IDisposable
         if (File.Exists(PrefsPath)) File.Delete(PrefsPath);
     }
 
-    /// <summary>Sets an inspector field, private ones included, as the editor's scene would.</summary>
-    protected static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new ArgumentException("No field " + field + " on " + target.GetType());
-    }
-
-    protected static T Get<T>(object target, string field)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
-        }
-        throw new ArgumentException("No field " + field + " on " + target.GetType());
-    }
-
     /// <summary>A component on an inactive object: set its fields, then Activate wakes it.</summary>
     protected static T MakeInactive<T>(string name = null) where T : Component
     {
@@ -55,6 +33,10 @@ public abstract class WorldTest : IDisposable
     }
 
     /// <summary>A new scene object with the given component.</summary>
+    protected static void Set(object target, string field, object value) { Scenes.Set(target, field, value); }
+
+    protected static T Get<T>(object target, string field) { return Scenes.Get<T>(target, field); }
+
     protected static T Make<T>(string name = null, Transform parent = null) where T : Component
     {
         var go = new GameObject(name ?? typeof(T).Name);
