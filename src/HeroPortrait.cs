@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A hero's portrait on the HUD, active or on standby.
+/// A hero's face on the HUD, in its active or standby look, with the level label it shows.
 /// </summary>
 public class HeroPortrait : MonoBehaviour
 {
@@ -10,28 +10,49 @@ public class HeroPortrait : MonoBehaviour
         Active, Standby
     }
 
+    public UISprite Face;
+    public Color StandbyColor = Color.gray;
+    [SerializeField]
+    private UILabel m_levelLabel;
+
+    private PortraitState m_state;
+
     public UILabel LevelLabel
     {
-        get { throw new System.NotImplementedException(); }
+        get { return m_levelLabel; }
     }
 
     public void SetHero(Hero p_hero, PortraitState p_state)
     {
-        throw new System.NotImplementedException();
+        Face.spriteName = "portrait_" + p_hero.SelfCharacterName.ToString().ToLower();
+        SetState(p_state);
     }
 
     public void SwapPortraitState()
     {
-        throw new System.NotImplementedException();
+        SetState(m_state == PortraitState.Active ? PortraitState.Standby : PortraitState.Active);
     }
 
+    private void SetState(PortraitState p_state)
+    {
+        m_state = p_state;
+        Face.color = p_state == PortraitState.Active ? Color.white : StandbyColor;
+    }
+
+    /// <summary>
+    /// Stops the sounds of the portrait's feedbacks.
+    /// </summary>
     public void StopSounds()
     {
-        throw new System.NotImplementedException();
+        FeedbackDispatcher l_feedback = GetComponent<FeedbackDispatcher>();
+        if (l_feedback != null)
+        {
+            l_feedback.StopSounds();
+        }
     }
 
     public void SetLevelLabel(UILabel p_label)
     {
-        throw new System.NotImplementedException();
+        m_levelLabel = p_label;
     }
 }
