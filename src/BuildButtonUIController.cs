@@ -295,7 +295,7 @@ public class BuildButtonUIController : MonoBehaviour
 					}
 				break;
 		    case TowerType.Laser:
-                    LaserTowerCooldown.fillAmount = Controller.GetRangedTowerCooldown();
+                    LaserTowerCooldown.fillAmount = Controller.GetLaserTowerCooldown();
                     if (!m_laserTowerEnabled)
                     {
                         LaserTowerIcon.color = new Color(1, 1, 1, 1.0f);

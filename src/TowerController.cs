@@ -1,97 +1,90 @@
 using UnityEngine;
 
 /// <summary>
-/// The level's towers: which types can be built, their build cooldowns, building and repairing.
+/// The level's towers: which of the four types the level makes available, a build cooldown per
+/// type, building a type into a slot and repairing.
 /// </summary>
 public class TowerController : MonoBehaviour
 {
+    [System.Serializable]
+    public class TowerKind
+    {
+        public bool Available = true;
+        public Tower Prefab;
+        public float BuildCooldown = 10f;
+        [System.NonSerialized]
+        public float Remaining;
+    }
+
+    private static TowerController m_instance;
+
+    public TowerKind Ranged = new TowerKind();
+    public TowerKind Area = new TowerKind();
+    public TowerKind Ice = new TowerKind();
+    public TowerKind Laser = new TowerKind();
+
     public static TowerController Instance
     {
-        get { throw new System.NotImplementedException(); }
+        get { return m_instance; }
     }
 
-    public bool IsRangedTowerAvailable
+    public bool IsRangedTowerAvailable { get { return Ranged.Available; } }
+    public bool IsAreaTowerAvailable { get { return Area.Available; } }
+    public bool IsIceTowerAvailable { get { return Ice.Available; } }
+    public bool IsLaserTowerAvailable { get { return Laser.Available; } }
+
+    void Awake()
     {
-        get { throw new System.NotImplementedException(); }
+        m_instance = this;
     }
 
-    public bool IsAreaTowerAvailable
+    void Update()
     {
-        get { throw new System.NotImplementedException(); }
+        foreach (TowerKind l_kind in new[] { Ranged, Area, Ice, Laser })
+        {
+            l_kind.Remaining = Mathf.Max(0, l_kind.Remaining - Time.deltaTime);
+        }
     }
 
-    public bool IsIceTowerAvailable
+    /// <summary>
+    /// The remaining part of the type's build cooldown, 0..1.
+    /// </summary>
+    private static float Fill(TowerKind p_kind)
     {
-        get { throw new System.NotImplementedException(); }
+        return p_kind.BuildCooldown <= 0 ? 0 : Mathf.Clamp01(p_kind.Remaining / p_kind.BuildCooldown);
     }
 
-    public bool IsLaserTowerAvailable
-    {
-        get { throw new System.NotImplementedException(); }
-    }
+    public float GetRangedTowerCooldown() { return Fill(Ranged); }
+    public float GetAreaTowerCooldown() { return Fill(Area); }
+    public float GetIceTowerCooldown() { return Fill(Ice); }
+    public float GetLaserTowerCooldown() { return Fill(Laser); }
 
-    public float GetRangedTowerCooldown()
-    {
-        throw new System.NotImplementedException();
-    }
+    public bool IsBuildRangedTowerReady() { return Ranged.Remaining <= 0; }
+    public bool IsBuildAreaTowerReady() { return Area.Remaining <= 0; }
+    public bool IsBuildIceTowerReady() { return Ice.Remaining <= 0; }
+    public bool IsBuildLaserTowerReady() { return Laser.Remaining <= 0; }
 
-    public bool IsBuildRangedTowerReady()
-    {
-        throw new System.NotImplementedException();
-    }
+    public Tower BuildRangedTower(Tower p_tower) { return Build(Ranged, p_tower); }
+    public Tower BuildAreaTower(Tower p_tower) { return Build(Area, p_tower); }
+    public Tower BuildIceTower(Tower p_tower) { return Build(Ice, p_tower); }
+    public Tower BuildLaserTower(Tower p_tower) { return Build(Laser, p_tower); }
 
-    public Tower BuildRangedTower(Tower p_tower)
+    /// <summary>
+    /// A new allied tower of the type takes the slot at full health; the old one is removed and
+    /// the type's cooldown starts.
+    /// </summary>
+    private static Tower Build(TowerKind p_kind, Tower p_tower)
     {
-        throw new System.NotImplementedException();
-    }
-
-    public float GetAreaTowerCooldown()
-    {
-        throw new System.NotImplementedException();
-    }
-
-    public bool IsBuildAreaTowerReady()
-    {
-        throw new System.NotImplementedException();
-    }
-
-    public Tower BuildAreaTower(Tower p_tower)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    public float GetIceTowerCooldown()
-    {
-        throw new System.NotImplementedException();
-    }
-
-    public bool IsBuildIceTowerReady()
-    {
-        throw new System.NotImplementedException();
-    }
-
-    public Tower BuildIceTower(Tower p_tower)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    public float GetLaserTowerCooldown()
-    {
-        throw new System.NotImplementedException();
-    }
-
-    public bool IsBuildLaserTowerReady()
-    {
-        throw new System.NotImplementedException();
-    }
-
-    public Tower BuildLaserTower(Tower p_tower)
-    {
-        throw new System.NotImplementedException();
+        Tower l_tower = Instantiate(p_kind.Prefab, p_tower.transform.position, p_tower.transform.rotation) as Tower;
+        l_tower.transform.parent = p_tower.transform.parent;
+        l_tower.m_isEnemy = false;
+        Destroy(p_tower.gameObject);
+        p_kind.Remaining = p_kind.BuildCooldown;
+        return l_tower;
     }
 
     public void RepairTower(Tower p_tower)
     {
-        throw new System.NotImplementedException();
+        p_tower.CurrentStats.Health = p_tower.GetMaxHealth();
     }
 }

@@ -69,7 +69,7 @@ public class HeroTests : WorldTest
         var button = new GameObject("hud_button");
         button.layer = LayerMask.NameToLayer("UI");
         button.AddComponent<BoxCollider>().size = new Vector3(2000, 2000, 1);
-        button.transform.position = new Vector3(0, 0, 5);
+        button.transform.position = level.UICamera.transform.position + new Vector3(0, 0, 5);
         Vector3 start = level.Active.transform.position;
         level.Tap(new Vector3(3, 0, -10));
         Host.Run(1f);

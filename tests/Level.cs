@@ -96,6 +96,7 @@ public class Level
         var ui = new GameObject("ui_camera");
         level.UICamera = ui.AddComponent<Camera>();
         level.UICamera.orthographic = true;
+        ui.transform.position = new Vector3(0, -1000, 0);
         ui.AddComponent<UICamera>();
 
         var ground = new GameObject("ground");
@@ -156,6 +157,8 @@ public class Level
     /// <summary>A press and release on the screen point where the world point shows.</summary>
     public void Tap(Vector3 world)
     {
+        // The camera holds still, so the finger stays over the same point.
+        CameraRig.SetCameraPosition(CameraRig.transform.position, false);
         Vector3 screen = Camera.main.WorldToScreenPoint(world);
         Host.SetMouse(screen, true);
         Host.Frame();

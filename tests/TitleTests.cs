@@ -303,5 +303,6 @@ public class EventCounter : MonoBehaviour
 {
     public int Received;
     public object[] Last;
-    private void Count(object[] p_params) { Received++; Last = p_params; }
+    public readonly System.Collections.Generic.List<object[]> All = new System.Collections.Generic.List<object[]>();
+    private void Count(object[] p_params) { Received++; Last = p_params; All.Add(p_params); }
 }
