@@ -13,6 +13,7 @@ public class ApplicationLoadController : MonoBehaviour
     //-----------------------------------------------------------------------------
     protected void Start()
     {
+        StartCoroutine(LoadConfigurationFile());
     }
 
     /// <summary>

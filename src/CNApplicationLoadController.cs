@@ -14,6 +14,7 @@ public class CNApplicationLoadController : MonoBehaviour
     protected void Start()
     {
         Debug.Log("CNApplicationLoadController Reset");
+        StartCoroutine(LoadConfigurationFile());
     }
 
     /// <summary>

@@ -254,6 +254,9 @@ public class CNProfileController : MonoBehaviour {
 			}
 			DebugLog(response);
 			gameObject.SendMessage( callback, response );
+		} else {
+			// The page answers by sending the callback to this object.
+			Application.ExternalCall( JS_REQUEST_METHOD, request, gameObject.name, callback, p_params.Length > 0 ? p_params[0] : string.Empty );
 		}
 	}
 

@@ -3,8 +3,17 @@
 /// </summary>
 public class Singleton<T> where T : class, new()
 {
+    private static T m_instance;
+
     public static T Instance
     {
-        get { throw new System.NotImplementedException(); }
+        get
+        {
+            if (m_instance == null)
+            {
+                m_instance = new T();
+            }
+            return m_instance;
+        }
     }
 }

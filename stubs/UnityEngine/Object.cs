@@ -12,6 +12,8 @@ namespace UnityEngine
     {
         private string m_name = "";
         internal bool m_destroyed;
+        /// <summary>Destroyed at the end of this frame: it gets no Start or Update any more.</summary>
+        internal bool m_pendingDestroy;
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
 

@@ -81,7 +81,10 @@ namespace UnityEngine
             if (over != null) over.gameObject.SendMessage("OnMouseEnter", null, SendMessageOptions.DontRequireReceiver);
         }
 
-        private static bool Runs(MonoBehaviour mb) { return Object.Alive(mb) && mb.enabled && mb.gameObject.activeInHierarchy; }
+        private static bool Runs(MonoBehaviour mb)
+        {
+            return Object.Alive(mb) && !mb.m_pendingDestroy && !mb.gameObject.m_pendingDestroy && mb.enabled && mb.gameObject.activeInHierarchy;
+        }
 
         internal static void EndOfFrame()
         {
@@ -98,7 +101,11 @@ namespace UnityEngine
             if (s_pendingLevel != null) LoadLevelNow();
         }
 
-        public static void QueueDestroy(Object obj, float t) { s_destroyQueue.Add((obj, t)); }
+        public static void QueueDestroy(Object obj, float t)
+        {
+            if (t <= 0) obj.m_pendingDestroy = true;
+            s_destroyQueue.Add((obj, t));
+        }
 
         public static void DestroyNow(Object obj)
         {

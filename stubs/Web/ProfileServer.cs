@@ -1,0 +1,67 @@
+// Stand-in for the game's profile server (a game's server, not rebuilt): an HTTP listener on
+// 127.0.0.1. GET answers {"version":N,"data":...} with the profile last posted; POST (the JSON
+// profile, ?version=N, the cookies in the Cookie header) keeps it per TEGid and answers the new version.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+
+public sealed class ProfileServer : IDisposable
+{
+    private readonly HttpListener m_listener = new HttpListener();
+    private readonly Dictionary<string, string> m_profiles = new Dictionary<string, string>();
+    private string m_last;
+    private int m_version;
+
+    public ProfileServer(int port)
+    {
+        m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        m_listener.Start();
+        Task.Run(Serve);
+    }
+
+    /// <summary>The profile kept for a player, or null.</summary>
+    public string ProfileOf(string tegId) { lock (m_profiles) return m_profiles.TryGetValue(tegId, out string json) ? json : null; }
+
+    public int Version { get { lock (m_profiles) return m_version; } }
+
+    /// <summary>Keeps a profile as a POST would.</summary>
+    public int Keep(string tegId, string json)
+    {
+        lock (m_profiles)
+        {
+            m_profiles[tegId] = json;
+            m_last = json;
+            return ++m_version;
+        }
+    }
+
+    private async Task Serve()
+    {
+        while (m_listener.IsListening)
+        {
+            HttpListenerContext context;
+            try { context = await m_listener.GetContextAsync(); }
+            catch (Exception) { return; }
+            string answer;
+            if (context.Request.HttpMethod == "POST")
+            {
+                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                string tegId = context.Request.Cookies["TEGid"]?.Value ?? "";
+                answer = "{\"version\":" + Keep(tegId, body) + "}";
+            }
+            else
+            {
+                lock (m_profiles) answer = "{\"version\":" + m_version + ",\"data\":" + (m_last ?? "null") + "}";
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(answer);
+            context.Response.ContentType = "application/json";
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+    }
+
+    public void Dispose() { m_listener.Close(); }
+}
