@@ -48,6 +48,8 @@ public class GameController : MonoBehaviour
     private EventTracker m_eventTracker = new EventTracker();
     private HeroHudController m_hudController;
     private bool m_standbyResting;
+    private int m_winFrame;
+    private bool m_resultSaved;
 
     public static GameController Instance
     {
@@ -233,7 +235,8 @@ public class GameController : MonoBehaviour
 
         if (l_character == m_enemyBase)
         {
-            Win();
+            m_state = States.Win;
+            m_winFrame = Time.frameCount;
         }
         else if (l_character == m_heroBase)
         {
@@ -242,21 +245,22 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// The result goes into the profile for the level: the best score, all missions, the minions
-    /// killed and the duration.
+    /// On the frame after the win, when the goals have seen it, the result goes into the profile
+    /// for the level: the best score, all missions, the minions killed and the duration.
     /// </summary>
-    private void Win()
+    void LateUpdate()
     {
-        m_state = States.Win;
-        if (GameProfileController.Instance == null)
+        if (m_state != States.Win || m_resultSaved || Time.frameCount <= m_winFrame || GameProfileController.Instance == null)
         {
             return;
         }
 
+        m_resultSaved = true;
         int l_index = (int)m_level;
         GameProfile l_profile = GameProfileController.Instance.Data;
         l_profile.Scores[l_index] = Mathf.Max(l_profile.Scores[l_index], LevelScoreController.Instance.GetFinalScore());
-        l_profile.CompletedAllMissions[l_index] |= GoalController.Instance.CompletedAllMissions();
+        GoalController l_goals = FindObjectOfType(typeof(GoalController)) as GoalController;
+        l_profile.CompletedAllMissions[l_index] |= l_goals != null && l_goals.CompletedAllMissions();
         l_profile.MinionsKilled[l_index] = m_eventTracker.MinionsKilled;
         l_profile.LevelDuration[l_index].Value = m_timeElapsed;
         GameProfileController.Instance.SaveProfile();

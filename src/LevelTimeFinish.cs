@@ -6,4 +6,12 @@ using UnityEngine;
 public class LevelTimeFinish : VictoryCondition
 {
     public float SecondsToFinish;
+
+    void Update()
+    {
+        if (!GoalCompleted && GameController.Instance.CurrentState == GameController.States.Win && LevelScoreController.Instance.GetTimeElapsed() <= SecondsToFinish)
+        {
+            Step(1, 1);
+        }
+    }
 }

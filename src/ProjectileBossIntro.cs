@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A projectile of the boss intro, switched on after the intro.
+/// Marks a projectile of the boss intro: it waits, disabled, until the intro ends and switches
+/// it on.
 /// </summary>
 public class ProjectileBossIntro : MonoBehaviour
 {

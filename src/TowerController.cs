@@ -28,6 +28,11 @@ public class TowerController : MonoBehaviour
         get { return m_instance; }
     }
 
+    /// <summary>
+    /// Repairs done in the level.
+    /// </summary>
+    public int TowersRepaired { get; private set; }
+
     public bool IsRangedTowerAvailable { get { return Ranged.Available; } }
     public bool IsAreaTowerAvailable { get { return Area.Available; } }
     public bool IsIceTowerAvailable { get { return Ice.Available; } }
@@ -86,5 +91,6 @@ public class TowerController : MonoBehaviour
     public void RepairTower(Tower p_tower)
     {
         p_tower.CurrentStats.Health = p_tower.GetMaxHealth();
+        TowersRepaired++;
     }
 }

@@ -133,6 +133,20 @@ public class Level
         level.HeroBase.gameObject.SetActive(true);
         level.EnemyBase.gameObject.SetActive(true);
 
+        var scores = new GameObject("_LevelScoreController");
+        scores.SetActive(false);
+        LevelScore entry = ScriptableObject.CreateInstance<LevelScore>();
+        entry.LevelID = LevelName.Fall_1_1;
+        entry.TwoStarsScore = 300;
+        entry.ThreeStarsScore = 600;
+        entry.TimeScore = 100;
+        entry.MinScoreTime = 60;
+        entry.MaxScoreTime = 120;
+        entry.SubGoalAScore = 10;
+        entry.SubGoalBScore = 20;
+        scores.AddComponent<LevelScoreController>().StarScores = new[] { entry };
+        scores.SetActive(true);
+
         var game = new GameObject("GameController");
         game.SetActive(false);
         game.transform.parent = level.Root.transform;

@@ -63,7 +63,10 @@ namespace UnityEngine
                 foreach (Component c in go.m_components)
                     if (Alive(c) && type.IsInstanceOfType(c)) found.Add(c);
             }
-            return found.ToArray();
+            // Typed like Unity's result, so "as T[]" works.
+            Array typed = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+            return (Object[])typed;
         }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
