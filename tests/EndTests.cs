@@ -138,59 +138,137 @@ public class EndTests : WorldTest
         Assert.Contains("sfx_bensoncar_defeatloop_fall", MasterAudio.Played);
     }
 
-    [Fact]
-    public void IntroRunsTheCameraCarPopupsAndCountdownThenStartsPlay()
+    private GameStartController m_intro;
+    private CharacterAnimationController m_baseAnimations;
+
+    private void BuildIntro(System.Action<GameStartController> setup)
     {
         BuildLevel();
-        Localization.Set("English", new System.Collections.Generic.Dictionary<string, string> { { "gameStart", "GO" } });
-        CharacterAnimationController baseAnimations = m_level.HeroBase.gameObject.AddComponent<CharacterAnimationController>();
-        baseAnimations.SetAnimationName(CharacterAnimation.CharacterAnimationState.IDLE, "hero_base_idle");
+        Localization.Set("English", new System.Collections.Generic.Dictionary<string, string> { { "gameStart", "GO" }, { "minion_title", "Hot dog" } });
+        m_baseAnimations = m_level.HeroBase.gameObject.AddComponent<CharacterAnimationController>();
+        m_baseAnimations.SetAnimationName(CharacterAnimation.CharacterAnimationState.IDLE, "hero_base_idle");
         m_level.HeroBase.gameObject.AddComponent<exSpriteAnimation>().animations.Add(new exSpriteAnimClip { name = "hero_base_intro", length = 1 });
         Spawner spawner = Make<Spawner>();
         spawner.Groups = new SpawnGroup[0];
         Set(m_level.Game, "m_spawnerController", spawner);
         Make<SpawnerManager>();
-        PopupControl help = PopupPrefab(PopupManager.PopupType.HELP);
-        var popupScene = m_popups.Manager.PopupConfigs.ToList();
-        popupScene.Add(new PopupManager.PopupConfig { Type = PopupManager.PopupType.HELP, Prefab = help.gameObject });
-        m_popups.Manager.PopupConfigs = popupScene.ToArray();
+        PopupControl intel = PopupPrefab(PopupManager.PopupType.INTEL);
+        PopupDescription description = Wire(intel.gameObject.AddComponent<PopupDescription>());
+        description.Title.gameObject.AddComponent<UILocalize>();
+        description.Descriptions = new[] { new PopupDescription.PopupDescriptionInfo { EnemyType = Character.CharacterName.EnemyHotDog, TitleID = "minion_title", IsBoss = true } };
+        var configs = m_popups.Manager.PopupConfigs.ToList();
+        configs.Add(new PopupManager.PopupConfig { Type = PopupManager.PopupType.HELP, Prefab = PopupPrefab(PopupManager.PopupType.HELP).gameObject });
+        configs.Add(new PopupManager.PopupConfig { Type = PopupManager.PopupType.INTEL, Prefab = intel.gameObject });
+        m_popups.Manager.PopupConfigs = configs.ToArray();
 
-        var intro = MakeInactive<GameStartController>();
-        intro._inputController = m_level.Input;
-        intro.HudAnchor = new GameObject("hud_anchor");
-        GameObject hudChild = Child(intro.HudAnchor, "bar");
-        intro.CountdownPrefab = Prefab("countdown");
-        Child<UILabel>(Child(intro.CountdownPrefab, "numbers"), "count");
-        intro.GameStartLabelPrefab = Prefab("start_label");
-        intro.GameStartLabelPrefab.AddComponent<AutoDestroy>();
-        intro.GameStartLabelPrefab.AddComponent<TweenAlpha>().delay = 1;
-        Child(intro.GameStartLabelPrefab, "goals");
-        Child(intro.GameStartLabelPrefab.transform.Find("goals").gameObject, "content").AddComponent<TweenPosition>().delay = 3;
-        intro.Duration = 2;
-        intro.InitialPopupText = "intro_text";
-        intro.InitialAudioName = "vo_intro";
-        intro.gameObject.SetActive(true);
+        m_intro = MakeInactive<GameStartController>();
+        m_intro._inputController = m_level.Input;
+        m_intro.HudAnchor = new GameObject("hud_anchor");
+        Child(m_intro.HudAnchor, "bar");
+        m_intro.CountdownPrefab = Prefab("countdown");
+        Child<UILabel>(Child(m_intro.CountdownPrefab, "numbers"), "count");
+        m_intro.GameStartLabelPrefab = Prefab("start_label");
+        m_intro.GameStartLabelPrefab.AddComponent<AutoDestroy>();
+        m_intro.GameStartLabelPrefab.AddComponent<TweenAlpha>().delay = 1;
+        Child(m_intro.GameStartLabelPrefab, "goals");
+        Child(m_intro.GameStartLabelPrefab.transform.Find("goals").gameObject, "content").AddComponent<TweenPosition>().delay = 3;
+        m_intro.Duration = 2;
+        setup(m_intro);
+        m_intro.gameObject.SetActive(true);
         Host.Frame();
+    }
+
+    private T Shown<T>(string prefix) where T : Component
+    {
+        return m_intro.HudAnchor.transform.Cast<Transform>().First(t => t.name.StartsWith(prefix)).GetComponentInChildren<T>();
+    }
+
+    [Fact]
+    public void IntroRunsTheCameraCarPopupsAndCountdownThenStartsPlay()
+    {
+        BuildIntro(intro => { intro.InitialPopupText = "intro_text"; intro.InitialAudioName = "vo_intro"; });
+        GameObject hudChild = m_intro.HudAnchor.transform.GetChild(0).gameObject;
         Assert.Equal(GameController.States.Intro, m_level.Game.CurrentState);
         Assert.False(m_level.Active.gameObject.activeSelf);
         Assert.False(hudChild.activeSelf);
 
         Host.Run(2.1f);
-        GameObject label = intro.HudAnchor.transform.Cast<Transform>().First(t => t.name.StartsWith("start_label")).gameObject;
-        Assert.Equal(6, label.GetComponent<TweenAlpha>().delay);
+        Assert.Equal(6, Shown<TweenAlpha>("start_label").delay);
         Host.Run(1.1f);
         Assert.Equal("intro_text", m_popups.Manager.CurrentPopup.GetComponent<PopupControl>().MessageLabel.text);
         Assert.Contains("vo_intro", MasterAudio.Played);
         Click(m_popups.Manager.CurrentPopup.GetComponent<PopupControl>().CloseButton);
         Assert.True(m_level.Active.gameObject.activeSelf);
         Host.Run(0.6f);
-        UILabel count = intro.HudAnchor.transform.Cast<Transform>().First(t => t.name.StartsWith("countdown")).Find("numbers/count").GetComponent<UILabel>();
+        UILabel count = Shown<UILabel>("countdown");
         Assert.True(hudChild.activeSelf);
         Assert.Equal("3", count.text);
         Host.Run(3.1f);
         Assert.Equal("GO", count.text);
         Assert.Equal(GameController.States.Play, m_level.Game.CurrentState);
         Assert.Contains("game_play", PlayHavenManagerWrapper.Instance.Requested);
-        Assert.Equal("hero_base_idle", baseAnimations.GetAnimationState(CharacterAnimation.CharacterAnimationState.IDLE));
+        Assert.Equal("hero_base_idle", m_baseAnimations.GetAnimationState(CharacterAnimation.CharacterAnimationState.IDLE));
+    }
+
+    [Fact]
+    public void IntroDescribesTheEnemiesThenStartsTheBossAndItsProjectiles()
+    {
+        GameObject projectile = null;
+        Application.LoadLevel("fall_1.1");
+        Host.Frame();
+        var missions = Make<EventCounter>();
+        GameEventController.RegisterForEvent(missions.gameObject, GameEventType.ShowMissions, "Count");
+        BuildIntro(intro =>
+        {
+            intro.PopupDescriptions = new[] { Character.CharacterName.EnemyHotDog };
+            Boss boss = Level.Unit<Boss>(m_level.Root.transform, "boss", Character.CharacterName.BossFall, Character.CharacterType.Base, true, Level.Stats(100, 3), new Vector3(0, 0, 30), "Base");
+            boss.gameObject.SetActive(true);
+            Set(m_level.Game, "m_enemyBase", boss);
+            projectile = new GameObject("projectile");
+            projectile.AddComponent<Projectile>().enabled = false;
+            projectile.AddComponent<ProjectileBossIntro>().enabled = false;
+        });
+        Host.Run(3.7f);
+        PopupDescription description = m_popups.Manager.CurrentPopup.GetComponent<PopupDescription>();
+        Assert.Equal("Hot dog", description.Title.text);
+        Assert.False(description.Cooldown.gameObject.activeSelf);
+        Assert.Equal(0, Time.timeScale);
+        Assert.Equal(1, missions.Received);
+        Click(m_popups.Manager.CurrentPopup.GetComponent<PopupControl>().CloseButton);
+        Assert.Equal(1, Time.timeScale);
+        Host.Run(3.5f);
+        Assert.True(projectile.GetComponent<Projectile>().enabled);
+        Character ally = Level.Unit<Character>(m_level.Root.transform, "ally", Character.CharacterName.EnemyHotDog, Character.CharacterType.Minion, false, Level.Stats(50, 1), new Vector3(0, 0, 28), "Default");
+        ally.gameObject.SetActive(true);
+        Host.Frames(2);
+        Assert.Same(ally, m_level.Game.EnemyBase.TargetCharacter);
+    }
+
+    [Fact]
+    public void VictoryCountsUpWithPopsThenASeasonsLastLevelLeadsToItsComic()
+    {
+        Application.LoadLevel("fall_1.4");
+        Host.Frame();
+        BuildLevel();
+        ((PopupControl)m_popups.Manager.PopupConfigs[0].Prefab.GetComponent<PopupControl>()).GetComponent<VictoryScreen>().PopsSpriteAnimation.animations.AddRange(new[]
+        {
+            new exSpriteAnimClip { name = "pops_magic", length = 0.5f }, new exSpriteAnimClip { name = "pops_idle", length = 1 }
+        });
+        m_level.Game.WallIsUp = false;
+        m_level.EnemyBase.TakeHit(null, 500);
+        Host.Run(4.5f);
+        VictoryScreen victory = m_popups.Manager.CurrentPopup.GetComponent<VictoryScreen>();
+        Host.Frames(600);
+        Assert.Equal(LevelScoreController.Instance.GetFinalScore().ToString(), victory.GameScore.text);
+        Assert.True(victory.SecondStar.activeSelf);
+        Assert.Equal("pops_idle", victory.PopsSpriteAnimation.CurrentName);
+
+        victory.SendMessage("RestartLevelConfirmation");
+        Click(m_popups.Manager.CurrentPopup, "CloseConfirmation");
+        victory.SendMessage("GoHomeConfirmation");
+        Click(m_popups.Manager.CurrentPopup, "GoHome");
+        victory.SendMessage("GoToNextLevel");
+        Host.Frame();
+        Assert.Equal("comic_end_1_fall", Application.loadedLevelName);
     }
 }
