@@ -289,7 +289,7 @@ public class ScreenTests : WorldTest
         indicator.Show(TutorialIndicator.AnimationType.None, false, Vector2.zero);
         Assert.True(Get<UISprite>(indicator, "m_slide").gameObject.activeSelf);
         Assert.False(Get<UISprite>(indicator, "m_pinch").gameObject.activeSelf);
-        indicator.Show(TutorialIndicator.AnimationType.TapWorldPosition, true, Vector2.one);
+        indicator.Show(TutorialIndicator.AnimationType.TapWorldPosition, true, Vector2.zero);
         indicator.Hide();
         foreach (string n in names) Assert.False(Get<UISprite>(indicator, n).gameObject.activeSelf);
     }

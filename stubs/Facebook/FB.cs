@@ -11,23 +11,20 @@ namespace Facebook
 
 public class FBResult
 {
-    public FBResult(string text, string error = null) { Text = text; Error = error; }
+    public FBResult(string text) { Text = text; }
     public string Text { get; private set; }
-    public string Error { get; private set; }
 }
 
 public sealed class FB : UnityEngine.ScriptableObject
 {
-    public static bool IsInitialized { get; private set; }
     /// <summary>What the service answers to PublishInstall; the host sets it.</summary>
     public static string PublishInstallAnswer = "true";
     public static int PublishInstallCount;
 
-    static FB() { UnityEngine.Host.Cleared += () => { IsInitialized = false; PublishInstallAnswer = "true"; PublishInstallCount = 0; AppEvents.Logged.Clear(); }; }
+    static FB() { UnityEngine.Host.Cleared += () => { PublishInstallAnswer = "true"; PublishInstallCount = 0; AppEvents.Logged.Clear(); }; }
 
     public static void Init(Facebook.InitDelegate onInitComplete, Facebook.HideUnityDelegate onHideUnity = null, string authResponse = null)
     {
-        IsInitialized = true;
         if (onInitComplete != null) onInitComplete();
     }
 

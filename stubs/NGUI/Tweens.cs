@@ -13,14 +13,10 @@ public abstract class UITweener : MonoBehaviour
     public float duration = 1f;
     public GameObject eventReceiver;
     public string callWhenFinished;
-    public int tweenGroup;
 
     private float m_factor;
     private float m_direction = 1f;
     private float m_started = -1f;
-
-    public float tweenFactor { get { return m_factor; } }
-    public bool IsForward { get { return m_direction > 0; } }
 
     public void Play(bool forward)
     {

@@ -37,14 +37,12 @@ public class UISpriteAnimation : MonoBehaviour
 {
     [SerializeField] private int mFPS = 30;
     [SerializeField] private string mPrefix = "";
-    public bool loop = true;
     private readonly List<string> m_frames = new List<string>();
     private float m_delta;
     private int m_index;
 
     public int framesPerSecond { get { return mFPS; } set { mFPS = value; } }
     public string namePrefix { get { return mPrefix; } set { if (mPrefix != value) { mPrefix = value; RebuildSpriteList(); } } }
-    public int frames { get { return m_frames.Count; } }
 
     private void Start() { RebuildSpriteList(); }
 
@@ -73,7 +71,7 @@ public class UISpriteAnimation : MonoBehaviour
         while (m_delta >= rate)
         {
             m_delta -= rate;
-            if (++m_index >= m_frames.Count) m_index = loop ? 0 : m_frames.Count - 1;
+            if (++m_index >= m_frames.Count) m_index = 0;
             GetComponent<UISprite>().spriteName = m_frames[m_index];
         }
     }
@@ -81,13 +79,10 @@ public class UISpriteAnimation : MonoBehaviour
 
 public class UIAnchor : MonoBehaviour
 {
-    public Camera uiCamera;
 }
 
 public class UIButton : MonoBehaviour
 {
-    public Color disabledColor = Color.gray;
-
     /// <summary>A disabled button turns its collider off, so clicks no longer reach it.</summary>
     public bool isEnabled
     {
@@ -104,8 +99,6 @@ public class UIImageButton : MonoBehaviour
 {
     public UISprite target;
     public string normalSprite;
-    public string hoverSprite;
-    public string pressedSprite;
     public string disabledSprite;
 
     public bool isEnabled
@@ -125,32 +118,24 @@ public class UIButtonMessage : MonoBehaviour
 {
     public GameObject target;
     public string functionName;
-    public bool includeChildren;
 
     private void OnClick()
     {
         if (string.IsNullOrEmpty(functionName)) return;
         GameObject receiver = target != null ? target : gameObject;
-        if (includeChildren)
-            foreach (Transform t in receiver.GetComponentsInChildren<Transform>())
-                t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-        else receiver.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+        receiver.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
     }
 }
 
-/// <summary>On a click, plays clipName of the target animation forward (or backward).</summary>
+/// <summary>On a click, plays clipName of the target animation.</summary>
 public class UIButtonPlayAnimation : MonoBehaviour
 {
     public Animation target;
     public string clipName;
-    public int playDirection = 1;
 
     private void OnClick()
     {
         if (target == null) return;
-        AnimationState state = string.IsNullOrEmpty(clipName) ? null : target[clipName];
-        if (state != null && playDirection < 0) { state.speed = -1f; state.time = state.length; }
-        else if (state != null) state.speed = 1f;
         if (string.IsNullOrEmpty(clipName)) target.Play(); else target.Play(clipName);
     }
 }
@@ -158,8 +143,6 @@ public class UIButtonPlayAnimation : MonoBehaviour
 /// <summary>Scales its target on hover and press; nothing hovers or presses here.</summary>
 public class UIButtonScale : MonoBehaviour
 {
-    public Transform tweenTarget;
-    public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
 }
 
 /// <summary>The camera that draws and hit-tests the UI.</summary>

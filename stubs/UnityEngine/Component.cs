@@ -19,7 +19,6 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
         public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
@@ -40,7 +39,6 @@ namespace UnityEngine
         public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_gameObject.BroadcastMessage(methodName, value, options); }
 
         internal virtual void OnActivated() { }
         internal virtual void OnDeactivated() { }
@@ -86,27 +84,16 @@ namespace UnityEngine
             World.StopCoroutines(this, null);
         }
 
-        public void Invoke(string methodName, float time) { World.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { World.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { World.CancelInvoke(this, null); }
+        public void Invoke(string methodName, float time) { World.AddInvoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { World.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return World.IsInvoking(this, methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return World.StartCoroutine(this, routine, null); }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var routine = (IEnumerator)Messages.Call(this, methodName, value);
+            var routine = (IEnumerator)Messages.Call(this, methodName, null);
             return routine == null ? null : World.StartCoroutine(this, routine, methodName);
         }
-
-        public void StopCoroutine(string methodName) { World.StopCoroutines(this, methodName); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_stopped = true; }
-        public void StopAllCoroutines() { World.StopCoroutines(this, null); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -126,6 +113,4 @@ namespace UnityEngine
         internal float m_seconds;
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 }

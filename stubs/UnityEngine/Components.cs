@@ -21,17 +21,6 @@ namespace UnityEngine
             awake?.Invoke(so, null);
             return so;
         }
-
-        internal ScriptableObject Clone()
-        {
-            var copy = (ScriptableObject)Activator.CreateInstance(GetType(), true);
-            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            for (Type t = GetType(); t != typeof(ScriptableObject); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) f.SetValue(copy, CopyValue(f.GetValue(this), map));
-            copy.name = name + "(Clone)";
-            return copy;
-        }
     }
 
     /// <summary>A perspective camera (or orthographic, half-height orthographicSize) looking along its transform's forward.</summary>
@@ -40,8 +29,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 1f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         public static Camera main
         {
@@ -82,7 +69,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         internal virtual bool Intersect(Ray ray, out float distance, out Vector3 normal) { distance = 0; normal = Vector3.zero; return false; }
     }
 
@@ -149,13 +135,9 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : Collider { }
-
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material material = new Material();
-        public Material sharedMaterial { get { return material; } set { material = value; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -170,9 +152,6 @@ namespace UnityEngine
         public MeshTopology topology;
 
         public void SetIndices(int[] indices, MeshTopology topology, int submesh) { this.indices = indices; this.topology = topology; }
-        public void RecalculateNormals() { }
-        public void RecalculateBounds() { }
-        public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; indices = new int[0]; }
     }
 
     public class MeshFilter : Component
@@ -201,37 +180,26 @@ namespace UnityEngine
             isPlaying = false;
             if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) p.isPlaying = false;
         }
-        public bool IsAlive() { return isPlaying; }
     }
 
     /// <summary>Walks straight to its destination at its speed; no navigation mesh.</summary>
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
-        public float stoppingDistance;
         public bool updateRotation = true;
         public bool hasPath;
-        public bool isStopped;
         private Vector3 m_destination;
 
-        public Vector3 destination { get { return m_destination; } set { SetDestination(value); } }
-        public bool SetDestination(Vector3 target) { m_destination = target; hasPath = true; isStopped = false; return true; }
-        public void Stop() { isStopped = true; }
-        public void Resume() { isStopped = false; }
+        public bool SetDestination(Vector3 target) { m_destination = target; hasPath = true; return true; }
         public void ResetPath() { hasPath = false; }
-        public float remainingDistance { get { return hasPath ? Vector3.Distance(transform.position, m_destination) : 0f; } }
-        public Vector3 velocity { get; private set; }
         public void Warp(Vector3 position) { transform.position = position; hasPath = false; }
 
         internal override void EngineUpdate(float deltaTime)
         {
-            velocity = Vector3.zero;
-            if (!hasPath || isStopped) return;
+            if (!hasPath) return;
             Vector3 from = transform.position;
-            if (Vector3.Distance(from, m_destination) <= stoppingDistance) { hasPath = false; return; }
             Vector3 to = Vector3.MoveTowards(from, m_destination, speed * deltaTime);
             transform.position = to;
-            if (deltaTime > 0) velocity = (to - from) / deltaTime;
             if (updateRotation && to != from) transform.rotation = Quaternion.LookRotation(to - from);
             if (to == m_destination) hasPath = false;
         }
@@ -268,7 +236,6 @@ namespace UnityEngine
         public readonly List<string> PlayHistory = new List<string>();
 
         public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
-        public int GetClipCount() { return states.Count; }
 
         public void AddClip(AnimationClip newClip, string newName)
         {
@@ -291,11 +258,8 @@ namespace UnityEngine
             return true;
         }
 
-        public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0; } }
-        public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
         public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
         public bool isPlaying { get { return states.Any(s => s.enabled); } }
-        public void Sample() { }
 
         internal override void EngineUpdate(float deltaTime)
         {

@@ -43,8 +43,6 @@ namespace UnityEngine
             World.QueueDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj) { if (Alive(obj)) World.DestroyNow(obj); }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -69,8 +67,6 @@ namespace UnityEngine
             return (Object[])typed;
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
         public static Object Instantiate(Object original)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
@@ -80,7 +76,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            if (original is ScriptableObject so) return so.Clone();
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyHierarchy(source, map);
@@ -95,8 +90,6 @@ namespace UnityEngine
             if (original is GameObject) return copy;
             return (Object)map[original];
         }
-
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
         private static GameObject CopyHierarchy(GameObject source, Dictionary<object, object> map)
         {

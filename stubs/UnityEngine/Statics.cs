@@ -33,7 +33,6 @@ namespace UnityEngine
     {
         internal bool m_done;
         public bool isDone { get { return m_done; } }
-        public float progress { get { return m_done ? 1f : 0f; } }
     }
 
     public static class Application
@@ -41,7 +40,6 @@ namespace UnityEngine
         internal static string s_loadedLevelName = "";
         public static string loadedLevelName { get { return s_loadedLevelName; } }
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-        public static bool isEditor { get { return false; } }
         public static string dataPath { get { return AppContext.BaseDirectory; } }
 
         /// <summary>The old scene is destroyed at the end of the frame, then the host builds the new one.</summary>
@@ -87,14 +85,10 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
-        public Vector2 deltaPosition { get; set; }
     }
 
     public static class Input
@@ -115,15 +109,12 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return button == 0 && s_current.button; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_current.button && !s_previous.button; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !s_current.button && s_previous.button; }
-        public static bool GetKey(KeyCode key) { return s_current.keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_current.keys.Contains(key) && !s_previous.keys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !s_current.keys.Contains(key) && s_previous.keys.Contains(key); }
         public static int touchCount { get { return s_current.touches.Length; } }
-        public static Touch[] touches { get { return s_current.touches; } }
         public static Touch GetTouch(int index) { return s_current.touches[index]; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, A = 97, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323 }
+    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
 
     public static class Debug
     {
@@ -137,16 +128,11 @@ namespace UnityEngine
         public static void Log(object message) { Write("Log", message); }
         public static void LogWarning(object message) { Write("Warning", message); }
         public static void LogError(object message) { Write("Error", message); }
-        public static void LogException(Exception e) { Write("Exception", e); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public static class Resources
     {
         public static Object Load(string path) { return Host.s_assets.TryGetValue(path, out Object asset) ? asset : null; }
-        public static Object Load(string path, Type type) { Object o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-        public static void UnloadUnusedAssets() { }
     }
 
     /// <summary>Layers named in the project settings: built-in ones fixed, others numbered from 8 as first asked.</summary>
@@ -162,8 +148,6 @@ namespace UnityEngine
             s_layers.Add(layerName);
             return s_layers.Count - 1;
         }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_layers.Count ? s_layers[layer] : ""; }
     }
 
     public static class Physics
@@ -186,9 +170,6 @@ namespace UnityEngine
             }
             return found;
         }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
     }
 
     public static class GUIUtility
@@ -225,12 +206,9 @@ namespace UnityEngine
         public static Color color { get; set; }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 
-    public class Texture : Object { }
-    public class Texture2D : Texture { }
-    public class Material : Object { public Color color = Color.white; }
+    public class Texture2D : Object { }
 
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
     public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }

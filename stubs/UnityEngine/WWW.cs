@@ -14,7 +14,7 @@ namespace UnityEngine
         private string m_text = "";
         private string m_error;
 
-        public string url { get; private set; }
+        private readonly string url;
 
         public WWW(string url) : this(url, null, null) { }
 
@@ -53,10 +53,6 @@ namespace UnityEngine
         public bool isDone { get { return m_task.IsCompleted; } }
         public string error { get { return isDone ? m_error : null; } }
         public string text { get { return isDone ? m_text : ""; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
-
-        /// <summary>Blocks until the request ends (tests use it to avoid racing the background request).</summary>
-        public bool Wait(int milliseconds) { return m_task.Wait(milliseconds); }
 
         public void Dispose() { }
     }

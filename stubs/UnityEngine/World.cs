@@ -19,7 +19,7 @@ namespace UnityEngine
         /// <summary>Assets made at run time; they end with the world.</summary>
         internal static readonly List<Object> s_assets = new List<Object>();
 
-        private class Invocation { public MonoBehaviour Owner; public string Method; public float Due; public float Repeat; }
+        private class Invocation { public MonoBehaviour Owner; public string Method; public float Due; }
 
         public static void Add(GameObject go) { if (!s_roots.Contains(go)) s_roots.Add(go); }
         public static void Remove(GameObject go) { s_roots.Remove(go); }
@@ -54,7 +54,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in ActiveBehaviours())
                 if (mb.m_started && Runs(mb)) Messages.Send(mb, "Update", null, false);
             RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
             SendMouseOver();
             foreach (GameObject go in SceneObjects())
                 if (go.activeInHierarchy)
@@ -62,7 +62,6 @@ namespace UnityEngine
                         if (Object.Alive(c) && (!(c is Behaviour b) || b.enabled)) c.EngineUpdate(Time.deltaTime);
             foreach (MonoBehaviour mb in ActiveBehaviours())
                 if (mb.m_started && Runs(mb)) Messages.Send(mb, "LateUpdate", null, false);
-            RunCoroutines(true);
             EndOfFrame();
         }
 
@@ -162,9 +161,9 @@ namespace UnityEngine
             if (op != null) op.m_done = true;
         }
 
-        public static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+        public static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            s_invokes.Add(new Invocation { Owner = owner, Method = method, Due = Time.time + delay, Repeat = repeat });
+            s_invokes.Add(new Invocation { Owner = owner, Method = method, Due = Time.time + delay });
         }
 
         public static void CancelInvoke(MonoBehaviour owner, string method)
@@ -172,17 +171,12 @@ namespace UnityEngine
             s_invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
         }
 
-        public static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_invokes.Any(i => i.Owner == owner && i.Method == method);
-        }
-
         private static void RunInvokes()
         {
             foreach (Invocation inv in s_invokes.ToArray())
             {
                 if (!s_invokes.Contains(inv) || inv.Due > Time.time) continue;
-                if (inv.Repeat > 0) inv.Due += inv.Repeat; else s_invokes.Remove(inv);
+                s_invokes.Remove(inv);
                 if (!Object.Alive(inv.Owner)) { s_invokes.Remove(inv); continue; }
                 Messages.Send(inv.Owner, inv.Method, null, false);
             }
@@ -203,12 +197,12 @@ namespace UnityEngine
                 if (co.m_owner == owner && (name == null || co.m_name == name)) co.m_stopped = true;
         }
 
-        private static void RunCoroutines(bool endOfFrame)
+        private static void RunCoroutines()
         {
             foreach (Coroutine co in s_coroutines.ToArray())
             {
                 if (co.m_stopped || !Object.Alive(co.m_owner) || !co.m_owner.gameObject.activeInHierarchy) { Finish(co); continue; }
-                if ((co.m_wait is WaitForEndOfFrame) != endOfFrame || !Ready(co)) continue;
+                if (!Ready(co)) continue;
                 Step(co);
                 if (co.m_done) s_coroutines.Remove(co);
             }
@@ -240,7 +234,7 @@ namespace UnityEngine
                 object current = top.Current;
                 if (current is IEnumerator nested) { co.m_stack.Push(nested); continue; }
                 if (current is WaitForSeconds w) co.m_wait = Time.time + w.m_seconds;
-                else if (current is WWW || current is AsyncOperation || current is Coroutine || current is WaitForEndOfFrame) co.m_wait = current;
+                else if (current is WWW || current is AsyncOperation || current is Coroutine) co.m_wait = current;
                 else co.m_wait = s_frame + 1;
                 return;
             }

@@ -50,7 +50,6 @@ public class exSpriteAnimation : MonoBehaviour
     }
 
     public void Play(string _name) { m_current = GetAnimation(_name); }
-    public bool IsPlaying(string _name) { return m_current != null && m_current.name == _name; }
     public string CurrentName { get { return m_current == null ? null : m_current.name; } }
 
     private void Update()
