@@ -81,25 +81,24 @@ namespace UnityEngine
         internal override void OnDeactivated()
         {
             if (m_enabled && m_awoken) Messages.Send(this, "OnDisable", null, false);
-            World.StopCoroutines(this, null);
+            World.StopCoroutines(this);
         }
 
         public void Invoke(string methodName, float time) { World.AddInvoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { World.CancelInvoke(this, methodName); }
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return World.StartCoroutine(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return World.StartCoroutine(this, routine); }
 
         public Coroutine StartCoroutine(string methodName)
         {
             var routine = (IEnumerator)Messages.Call(this, methodName, null);
-            return routine == null ? null : World.StartCoroutine(this, routine, methodName);
+            return routine == null ? null : World.StartCoroutine(this, routine);
         }
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_owner;
-        internal string m_name;
         internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal object m_wait;
         internal bool m_stopped;

@@ -57,7 +57,7 @@ namespace UnityEngine
         /// <summary>Runs Awake/OnEnable (or OnDisable) down the hierarchy that changed state.</summary>
         internal void Activate(bool active)
         {
-            if (active ? !activeInHierarchy : false) return;
+            if (active && !activeInHierarchy) return;
             foreach (Component c in m_components.ToArray())
             {
                 if (!Alive(c)) continue;

@@ -182,19 +182,19 @@ namespace UnityEngine
             }
         }
 
-        public static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+        public static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { m_owner = owner, m_name = name };
+            var co = new Coroutine { m_owner = owner };
             co.m_stack.Push(routine);
             Step(co);
             if (!co.m_done) s_coroutines.Add(co);
             return co;
         }
 
-        public static void StopCoroutines(MonoBehaviour owner, string name)
+        public static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in s_coroutines)
-                if (co.m_owner == owner && (name == null || co.m_name == name)) co.m_stopped = true;
+                if (co.m_owner == owner) co.m_stopped = true;
         }
 
         private static void RunCoroutines()
