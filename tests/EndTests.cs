@@ -43,7 +43,7 @@ public class EndTests : WorldTest
     {
         PopupControl pause = PopupPrefab(PopupManager.PopupType.PAUSE);
         PauseScreen screen = Wire(pause.gameObject.AddComponent<PauseScreen>());
-        screen.ChangePortraitAnimation.AddClip(new AnimationClip("change_folder_pause", 0.5f), "change_folder_pause");
+        Clip(screen.ChangePortraitAnimation.gameObject, "change_folder_pause", 0.5f);
         return pause;
     }
 

@@ -51,9 +51,7 @@ public class HudTests : WorldTest
         hud.SetActive(false);
         m_heroHud = hud.AddComponent<HeroHudController>();
         GameObject portraits = Child(hud, "portraits");
-        Animation change = portraits.AddComponent<Animation>();
-        change.playAutomatically = false;
-        change.AddClip(new AnimationClip("HUD_change_hero", 0.5f), "HUD_change_hero");
+        Clip(portraits, "HUD_change_hero", 0.5f);
         m_heroHud.PrimaryHeroPortrait = PortraitOf(portraits, "primary");
         m_heroHud.SecondaryHeroPortrait = PortraitOf(portraits, "secondary");
         m_heroHud.ActiveHeroHud = HeroHudOf(hud, "active_hud");

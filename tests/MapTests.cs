@@ -13,9 +13,7 @@ public class MapTests : WorldTest
     private static PlayAnimation Transition(GameObject parent, string name)
     {
         PlayAnimation play = Child<PlayAnimation>(parent, name);
-        play.Target = play.gameObject.AddComponent<Animation>();
-        play.Target.playAutomatically = false;
-        play.Target.AddClip(new AnimationClip(name, 0.5f), name);
+        play.Target = Clip(play.gameObject, name, 0.5f);
         play.ClipName = name;
         return play;
     }
@@ -23,9 +21,7 @@ public class MapTests : WorldTest
     private static UIButtonPlayAnimation ScreenMove(GameObject parent, string name)
     {
         UIButtonPlayAnimation move = Child<UIButtonPlayAnimation>(parent, name);
-        move.target = move.gameObject.AddComponent<Animation>();
-        move.target.playAutomatically = false;
-        move.target.AddClip(new AnimationClip(name, 0.5f), name);
+        move.target = Clip(move.gameObject, name, 0.5f);
         move.clipName = name;
         return move;
     }

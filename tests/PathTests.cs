@@ -191,10 +191,8 @@ public class PathTests : WorldTest
         var holes = MakeInactive<HiddenPathAnimationController>();
         Animation[] animations = new[] { new Vector3(0, 0, 0), new Vector3(4, 0, 0), new Vector3(-4, 0, 0) }.Select(p =>
         {
-            Animation hole = Child<Animation>(holes.gameObject, "hole");
-            hole.playAutomatically = false;
+            Animation hole = Clip(Child(holes.gameObject, "hole"), "hole_action", 1);
             hole.transform.position = p;
-            hole.AddClip(new AnimationClip("hole_action", 1), "hole_action");
             return hole;
         }).ToArray();
         Set(holes, "LevelHoles", animations.Select(a => a.transform).ToArray());

@@ -182,8 +182,7 @@ public class ScreenTests : WorldTest
 
     private static PlayAnimation Player(Animation target, string clip, float length, WrapMode wrap = WrapMode.Once)
     {
-        target.playAutomatically = false;
-        target.AddClip(new AnimationClip(clip, length, wrap), clip);
+        Clip(target.gameObject, clip, length, wrap);
         var play = Make<PlayAnimation>();
         play.Target = target;
         play.ClipName = clip;
