@@ -155,6 +155,7 @@ public class EndTests : WorldTest
         PopupControl intel = PopupPrefab(PopupManager.PopupType.INTEL);
         PopupDescription description = Wire(intel.gameObject.AddComponent<PopupDescription>());
         description.Title.gameObject.AddComponent<UILocalize>();
+        description.Title.text = "?";
         description.Descriptions = new[] { new PopupDescription.PopupDescriptionInfo { EnemyType = Character.CharacterName.EnemyHotDog, TitleID = "minion_title", IsBoss = true } };
         var configs = m_popups.Manager.PopupConfigs.ToList();
         configs.Add(new PopupManager.PopupConfig { Type = PopupManager.PopupType.HELP, Prefab = PopupPrefab(PopupManager.PopupType.HELP).gameObject });

@@ -82,6 +82,8 @@ public class MapTests : WorldTest
         m_screens.Heroes.SetActive(false);
         foreach (string move in new[] { "m_level_to_briefing", "m_briefing_to_level", "m_briefing_to_heroes", "m_heroes_to_briefing" })
             Set(m_screens, move, ScreenMove(screens, move));
+        Get<UIButtonPlayAnimation>(m_screens, "m_heroes_to_briefing").eventReceiver = screens;
+        Get<UIButtonPlayAnimation>(m_screens, "m_heroes_to_briefing").callWhenFinished = "DisableHeroes";
         m_map.ScreensController = m_screens;
         screens.SetActive(true);
         root.SetActive(true);
@@ -211,7 +213,7 @@ public class MapTests : WorldTest
         Host.PressKey(KeyCode.Escape);
         Host.Frame();
         Assert.True(Get<UIButtonPlayAnimation>(m_screens, "m_heroes_to_briefing").target.IsPlaying("m_heroes_to_briefing"));
-        m_screens.DisableHeroes();
+        Host.Run(0.6f);
         Assert.False(m_screens.Heroes.activeSelf);
 
         m_map.SeasonsList[0].SeasonParticle.Stop(true);

@@ -82,12 +82,13 @@ public class StartupTests : WorldTest
         saved.Reset();
         saved.Scores[4] = 4321;
         m_server.Keep("77", LitJson.JsonMapper.ToJson(saved));
+        m_server.Keep("88", "{}");
         Page(Cookies);
         Loader();
         RunUntil(() => Application.loadedLevelName == "title_screen");
         Assert.Equal("title_screen", Application.loadedLevelName);
         Assert.Equal(4321, profile.Data.Scores[4]);
-        Assert.Equal(1, CNProfileLoader.ProfileVersion);
+        Assert.Equal(2, CNProfileLoader.ProfileVersion);
         Assert.True(CNProfileController.IsLogged);
         Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
     }
@@ -117,6 +118,15 @@ public class StartupTests : WorldTest
         Loader();
         Host.Run(1f);
         RunUntil(() => false, 0.3f);
+        Assert.Equal("", Application.loadedLevelName);
+
+        // Text without '<' throws in the load coroutine: it is logged and the frames go on.
+        Host.Clear();
+        Config("garbage");
+        Page(Cookies);
+        Loader();
+        RunUntil(() => false, 0.3f);
+        Assert.Contains(Host.Log, l => l.StartsWith("Exception: System.ArgumentOutOfRangeException"));
         Assert.Equal("", Application.loadedLevelName);
     }
 

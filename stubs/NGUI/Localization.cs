@@ -76,8 +76,12 @@ public class Localization : MonoBehaviour
 public class UILocalize : MonoBehaviour
 {
     public string key;
+    private bool m_started;
 
-    private void OnEnable() { Localize(); }
+    // As NGUI's: the first localization waits for Start, so the game can set the label's text before.
+    private void OnEnable() { if (m_started) Localize(); }
+
+    private void Start() { m_started = true; Localize(); }
 
     public void Localize()
     {

@@ -20,8 +20,8 @@ public abstract class UITweener : MonoBehaviour
 
     public void Play(bool forward)
     {
+        // As NGUI's: the factor goes on from where it is, only the direction changes.
         m_direction = forward ? 1f : -1f;
-        m_started = -1f;
         enabled = true;
     }
 

@@ -127,16 +127,27 @@ public class UIButtonMessage : MonoBehaviour
     }
 }
 
-/// <summary>On a click, plays clipName of the target animation.</summary>
+/// <summary>On a click, plays clipName of the target animation; when it ends, sends callWhenFinished to eventReceiver.</summary>
 public class UIButtonPlayAnimation : MonoBehaviour
 {
     public Animation target;
     public string clipName;
+    public GameObject eventReceiver;
+    public string callWhenFinished;
+    private bool m_playing;
 
     private void OnClick()
     {
         if (target == null) return;
-        if (string.IsNullOrEmpty(clipName)) target.Play(); else target.Play(clipName);
+        m_playing = string.IsNullOrEmpty(clipName) ? target.Play() : target.Play(clipName);
+    }
+
+    private void Update()
+    {
+        if (!m_playing || target.isPlaying) return;
+        m_playing = false;
+        if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+            eventReceiver.SendMessage(callWhenFinished, SendMessageOptions.DontRequireReceiver);
     }
 }
 

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -64,8 +63,9 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                throw;
+                // As in Unity, a script's exception is logged and the other scripts run on.
+                Debug.LogException(e.InnerException);
+                return null;
             }
         }
     }

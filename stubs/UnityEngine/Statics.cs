@@ -128,6 +128,7 @@ namespace UnityEngine
         public static void Log(object message) { Write("Log", message); }
         public static void LogWarning(object message) { Write("Warning", message); }
         public static void LogError(object message) { Write("Error", message); }
+        public static void LogException(Exception exception) { Write("Exception", exception); }
     }
 
     public static class Resources

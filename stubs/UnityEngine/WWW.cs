@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's WWW: GET, or POST with headers, to http and file URLs, done in the background.
+// Stand-in for the Unity engine's WWW: GET, or POST with headers, to http and file URLs, done in the background;
+// in the web player the embedding page's cookies go with each request.
 using System;
 using System.Collections;
 using System.IO;
@@ -15,16 +16,19 @@ namespace UnityEngine
         private string m_error;
 
         private readonly string url;
+        /// <summary>The cookies of the page that embeds the web player, while there is one.</summary>
+        internal static Func<string> s_pageCookies;
 
         public WWW(string url) : this(url, null, null) { }
 
         public WWW(string url, byte[] postData, Hashtable headers)
         {
             this.url = url;
-            m_task = Task.Run(() => Fetch(postData, headers));
+            string cookies = s_pageCookies?.Invoke();
+            m_task = Task.Run(() => Fetch(postData, headers, cookies));
         }
 
-        private async Task Fetch(byte[] postData, Hashtable headers)
+        private async Task Fetch(byte[] postData, Hashtable headers, string pageCookies)
         {
             try
             {
@@ -40,6 +44,9 @@ namespace UnityEngine
                     foreach (DictionaryEntry h in headers)
                         if (!request.Headers.TryAddWithoutValidation((string)h.Key, (string)h.Value) && request.Content != null)
                             request.Content.Headers.TryAddWithoutValidation((string)h.Key, (string)h.Value);
+                // The browser sends the page's cookies with a request that names none.
+                if (!string.IsNullOrEmpty(pageCookies) && !request.Headers.Contains("Cookie"))
+                    request.Headers.TryAddWithoutValidation("Cookie", pageCookies);
                 HttpResponseMessage response = await s_client.SendAsync(request);
                 m_text = await response.Content.ReadAsStringAsync();
                 if (!response.IsSuccessStatusCode) m_error = (int)response.StatusCode + " " + response.ReasonPhrase;

@@ -229,7 +229,11 @@ namespace UnityEngine
             while (co.m_stack.Count > 0)
             {
                 IEnumerator top = co.m_stack.Peek();
-                if (!top.MoveNext()) { co.m_stack.Pop(); continue; }
+                bool more;
+                // A coroutine that throws is logged and ends, as in Unity.
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); break; }
+                if (!more) { co.m_stack.Pop(); continue; }
                 if (co.m_stopped) break;
                 object current = top.Current;
                 if (current is IEnumerator nested) { co.m_stack.Push(nested); continue; }

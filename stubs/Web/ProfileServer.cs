@@ -1,6 +1,7 @@
 // Stand-in for the game's profile server (a game's server, not rebuilt): an HTTP listener on
-// 127.0.0.1. GET answers {"version":N,"data":...} with the profile last posted; POST (the JSON
-// profile, ?version=N, the cookies in the Cookie header) keeps it per TEGid and answers the new version.
+// 127.0.0.1. GET answers {"version":N,"data":...} with the profile kept for the TEGid cookie (null for
+// none); POST (the JSON profile, ?version=N, the cookies in the Cookie header) keeps it per TEGid and
+// answers the new version.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +13,6 @@ public sealed class ProfileServer : IDisposable
 {
     private readonly HttpListener m_listener = new HttpListener();
     private readonly Dictionary<string, string> m_profiles = new Dictionary<string, string>();
-    private string m_last;
     private int m_version;
 
     public ProfileServer(int port)
@@ -33,7 +33,6 @@ public sealed class ProfileServer : IDisposable
         lock (m_profiles)
         {
             m_profiles[tegId] = json;
-            m_last = json;
             return ++m_version;
         }
     }
@@ -46,15 +45,15 @@ public sealed class ProfileServer : IDisposable
             try { context = await m_listener.GetContextAsync(); }
             catch (Exception) { return; }
             string answer;
+            string tegId = context.Request.Cookies["TEGid"]?.Value ?? "";
             if (context.Request.HttpMethod == "POST")
             {
                 string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                string tegId = context.Request.Cookies["TEGid"]?.Value ?? "";
                 answer = "{\"version\":" + Keep(tegId, body) + "}";
             }
             else
             {
-                lock (m_profiles) answer = "{\"version\":" + m_version + ",\"data\":" + (m_last ?? "null") + "}";
+                lock (m_profiles) answer = "{\"version\":" + m_version + ",\"data\":" + (ProfileOf(tegId) ?? "null") + "}";
             }
             byte[] bytes = Encoding.UTF8.GetBytes(answer);
             context.Response.ContentType = "application/json";

@@ -1,7 +1,8 @@
 // Stand-in for the web page that embeds the game (a sign-in service, not rebuilt): it receives
 // Application.ExternalCall and answers the game's profile requests on the next frame by
 // SendMessage to the object and method the call names. Its cookies come from the setting
-// WEBPAGE_COOKIES ("TEGid=..; authid=..; authpass=.."); empty means not logged in.
+// WEBPAGE_COOKIES ("TEGid=..; authid=..; authpass=.."); empty means not logged in. The browser sends
+// them with the game's WWW requests.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,6 +18,7 @@ public class WebPage : MonoBehaviour
         if (Cookies == null) Cookies = Environment.GetEnvironmentVariable("WEBPAGE_COOKIES") ?? "";
         DontDestroyOnLoad(gameObject);
         Host.ExternalCall = OnExternalCall;
+        WWW.s_pageCookies = () => this != null ? Cookies : null;
     }
 
     private string Cookie(string name)
