@@ -378,23 +378,26 @@ public class CNProfileController : MonoBehaviour {
 		if (!IsResult (COOKIE_REQUEST)) {
 			return;
 		}
-		OnTEGIdReceived( p_result );
+		// Cleared first: the callback may already ask for the next cookie.
 		m_cookieName = string.Empty;
+		OnTEGIdReceived( p_result );
 	}
 	
 	private void AuthIdResult( string p_result ) {
 		if (!IsResult (COOKIE_REQUEST)) {
 			return;
 		}
-		OnAuthIdReceived(p_result);
+		// Cleared first: the callback may already ask for the next cookie.
 		m_cookieName = string.Empty;
+		OnAuthIdReceived(p_result);
 	}
 	
 	private void AuthPassResult( string p_result ) {
 		if (!IsResult (COOKIE_REQUEST)) {
 			return;
 		}
-		OnAuthPassReceived( p_result );
+		// Cleared first: the callback may already ask for the next cookie.
 		m_cookieName = string.Empty;
+		OnAuthPassReceived( p_result );
 	}
 }

@@ -96,6 +96,9 @@ public class GameProfileController : MonoBehaviour
 	public void SaveProfile()
 	{
 		SaveProfileLocal();
+		// Once the web profile is loaded, saves reach it too.
+		if (CNProfileController.ProfileLoaded)
+			CNProfileController.Instance.SaveUserInformation(false);
 	}
 
 	public void SaveProfileLocal()

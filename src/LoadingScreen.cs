@@ -11,7 +11,7 @@ public class LoadingScreen : MonoBehaviour
 		if(NumberOfHints <= 0) NumberOfHints = 1;
 		// Forces NumberOfHints to at least 1 first; for example, seed 3 gives the key
 		// loadLevel_hint_03.
-		int seed = (int)Random.Range(1f, (float)NumberOfHints);
+		int seed = Random.Range(1, NumberOfHints + 1);
 		
 		string hint = "loadLevel_hint_" + seed.ToString("00");
 			

@@ -49,6 +49,7 @@ public class PurchaseController : MonoBehaviour
 	public void Initialize()
 	{
 		RequestProductData();
+		m_handler = gameObject.AddComponent<StoreKitHandler>();
 		
 
 		m_isPurchasing   = false;
@@ -64,9 +65,11 @@ public class PurchaseController : MonoBehaviour
 		// purchaseFailed and purchaseCancelled clear it.
 		if (m_isPurchasing) return;
 		
+		m_isPurchasing = true;
 		m_currentProduct = p_productID;
 		
 		Debug.Log("Buying: " + p_productID + " Quantity: " + p_quantity);
+		m_handler.Purchase(p_productID, p_quantity);
 	}
 	
 	

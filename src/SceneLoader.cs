@@ -50,7 +50,7 @@ public class SceneLoader : MonoBehaviour {
 
 	void Start()
 	{
-		CheckForExpansionFile();
+		CheckAndDownloadExpansionFile();
 		StartCoroutine(Loader());
 
 					 }

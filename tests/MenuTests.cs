@@ -35,11 +35,16 @@ public class MenuTests : WorldTest
         var loader = MakeInactive<SceneLoader>();
         loader.Scene = "level_selection";
         loader.gameObject.SetActive(true);
-        var loading = MakeInactive<LoadingScreen>();
-        loading.LoadingHint = Make<UILabel>();
-        loading.NumberOfHints = 5;
-        loading.gameObject.SetActive(true);
-        Assert.Matches("^loadLevel_hint_0[1-5]$", loading.LoadingHint.text);
+        var hints = new System.Collections.Generic.SortedSet<string>();
+        for (int i = 0; i < 40; i++)
+        {
+            var loading = MakeInactive<LoadingScreen>();
+            loading.LoadingHint = Make<UILabel>();
+            loading.NumberOfHints = 2;
+            loading.gameObject.SetActive(true);
+            hints.Add(loading.LoadingHint.text);
+        }
+        Assert.Equal(new[] { "loadLevel_hint_01", "loadLevel_hint_02" }, hints);
 
         Host.Frame();
         Assert.Equal("level_selection", Application.loadedLevelName);
@@ -57,6 +62,7 @@ public class MenuTests : WorldTest
             loader.gameObject.SetActive(true);
             Host.Run(1f, 0.1f);
             Assert.Equal("", Application.loadedLevelName);
+            Assert.Equal(1, GooglePlayDownloader.FetchCount);
 
             GooglePlayDownloader.MainObbPresent = true;
             Host.Run(0.5f, 0.1f);

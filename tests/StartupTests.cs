@@ -108,6 +108,15 @@ public class StartupTests : WorldTest
         Loader();
         RunUntil(() => Application.loadedLevelName == "title_screen");
         Assert.Contains(Host.Log, l => l.StartsWith("Error: Failed to load user profile from the server"));
+
+        // A page silent on the authid cookie: its request times out and loading goes on.
+        Host.Clear();
+        Page(Cookies);
+        Action<string, object[]> page = Host.ExternalCall;
+        Host.ExternalCall = (function, args) => { if (Array.IndexOf(args, "authid") < 0) page(function, args); };
+        Loader();
+        RunUntil(() => Application.loadedLevelName == "title_screen");
+        Assert.Equal("title_screen", Application.loadedLevelName);
     }
 
     [Fact]
@@ -197,7 +206,7 @@ public class StartupTests : WorldTest
         CNProfileController.AUTHPass = "p1";
         CNProfileController.ProfileLoaded = true;
         profile.Data.Scores[2] = 222;
-        CNProfileController.Instance.SaveUserInformation(false);
+        profile.Music = false;
         RunUntil(() => CNProfileLoader.ProfileVersion == 1);
         Assert.Equal(1, CNProfileLoader.ProfileVersion);
         Assert.Equal(222, LitJson.JsonMapper.ToObject<GameProfile>(m_server.ProfileOf("77")).Scores[2]);
@@ -239,10 +248,18 @@ public class StartupTests : WorldTest
         string reported = null;
         store.EventStore += (e, message) => reported = e + ":" + message;
         store.Buy("coins");
+        store.Buy("gems");
+        Assert.True(store.IsPurchasing);
+        Host.Frames(2);
+        Assert.Equal("PurchaseCancelled:No payment made for coins", reported);
         Assert.False(store.IsPurchasing);
-        store.purchaseFailed("declined");
-        Assert.Equal("PurchaseFailed:declined", reported);
-        store.purchaseCancelled("user");
-        Assert.Equal("PurchaseCancelled:user", reported);
+        reported = null;
+        Host.Frame();
+        Assert.Null(reported);
+
+        StoreKitHandler.Answer = "purchaseFailed";
+        store.Buy("gems");
+        Host.Frames(2);
+        Assert.Equal("PurchaseFailed:No payment made for gems", reported);
     }
 }
