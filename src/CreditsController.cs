@@ -83,6 +83,8 @@ public class CreditsController : MonoBehaviour
         if(m_ready && m_posY > -m_currentY + 1600.0f)
         {
             PopupManager.Instance.ClosePopup(false);
+            // Closes once: a close tween keeps the popup for a while.
+            m_ready = false;
         }
     }
 

@@ -178,6 +178,11 @@ public class LevelSelectionScreen : MonoBehaviour
 		popupInfo.ButtonOneFunctionToInvoke = "ShowCredits";
 		PopupManager.Instance.ShowPopup( popupInfo, true );
 	}
+
+	public void ShowCredits()
+	{
+		PopupManager.Instance.ClosePopup();
+	}
 	
 	private void GoHomeConfirmation()
 	{

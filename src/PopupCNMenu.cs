@@ -44,6 +44,11 @@ public class PopupCNMenu : MonoBehaviour
 		PopupManager.Instance.ShowPopup( popupInfo, true );
 	}
 
+	public void ShowCredits()
+	{
+		PopupManager.Instance.ClosePopup();
+	}
+
 	void HandleRateThisGameButton()
 	{
 		UrlButtonComponent.OpenURL( AndroidStoreGameLink );

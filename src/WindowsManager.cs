@@ -232,7 +232,7 @@ public class WindowsManager : MonoBehaviour {
 		UITweener tween = m_currentWindow.GetComponent<UITweener>();
 		
 		// With a tween, the window stays in the list and stays current until the tween calls
-		// DestroyCurrentWindow. Reorder below still counts it.
+		// DestroyCurrentWindow; the background placed above stays, so only an immediate close reorders.
 		if(tween && !p_closeImmediately)
 		{			
 			tween.Play(false);
@@ -242,9 +242,8 @@ public class WindowsManager : MonoBehaviour {
 		else
 		{
 			DestroyCurrentWindow();
+			Reorder();
 		}
-		
-		Reorder();
 	}
 	
 	private void DestroyCurrentWindow()

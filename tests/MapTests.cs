@@ -44,7 +44,7 @@ public class MapTests : WorldTest
             return entry;
         }).ToArray();
         levelScores.gameObject.SetActive(true);
-        m_popups = PopupScene(PopupPrefab(PopupManager.PopupType.CONFIRMATION));
+        m_popups = PopupScene(PopupPrefab(PopupManager.PopupType.CONFIRMATION), PopupPrefab(PopupManager.PopupType.SETTINGS));
 
         var root = new GameObject("map");
         root.SetActive(false);
@@ -174,11 +174,15 @@ public class MapTests : WorldTest
     }
 
     [Fact]
-    public void HomeAndTutorialAskFirst()
+    public void HomeAndTutorialAskFirstAndTheSettingsFirstButtonCloses()
     {
         BuildMap();
         m_map.SendMessage("StartTutorialConfirmation");
         Click(m_popups.Manager.CurrentPopup, "CloseConfirmation");
+        Host.Frame();
+        Assert.Empty(m_popups.Windows.ListWindows);
+        m_map.ShowSettings();
+        Click(m_popups.Manager.CurrentPopup.GetComponent<PopupControl>().Button1);
         Host.Frame();
         Assert.Empty(m_popups.Windows.ListWindows);
         m_map.SendMessage("StartTutorialConfirmation");

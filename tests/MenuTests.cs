@@ -74,7 +74,7 @@ public class MenuTests : WorldTest
     [Fact]
     public void PopupManagerShowsAPopupWithItsInfoInTheWindowStack()
     {
-        Popups scene = PopupScene(PopupPrefab(PopupManager.PopupType.ALERT), PopupPrefab(PopupManager.PopupType.CONFIRMATION));
+        Popups scene = PopupScene(PopupPrefab(PopupManager.PopupType.ALERT, true), PopupPrefab(PopupManager.PopupType.CONFIRMATION, true));
         var listener = Make<Receiver>();
 
         scene.Manager.ShowAlert("Careful", "Alert");
@@ -97,13 +97,15 @@ public class MenuTests : WorldTest
         Click(confirm.Button2);
         Assert.Equal(new[] { "Yes", "No" }, listener.Calls);
 
-        // The close button of a popup without a close target closes it.
+        // The close button of a popup without a close target closes it, with its close tween; the
+        // background goes behind the window below, and is hidden with the last one.
         scene.Manager.ClosePopup();
-        Host.Frame();
+        Host.Run(0.4f);
         Assert.False(confirm);
         Assert.Same(alert.gameObject, scene.Windows.CurrentWindow);
+        Assert.Equal(-69, background.transform.localPosition.z);
         Click(alert.CloseButton);
-        Host.Frame();
+        Host.Run(0.4f);
         Assert.Empty(scene.Windows.ListWindows);
         Assert.False(background.activeSelf);
     }

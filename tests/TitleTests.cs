@@ -186,7 +186,11 @@ public class TitleTests : WorldTest
         menu.SendMessage("HandleHelpButton");
         Assert.Equal(PopupManager.PopupType.HELP, scene.Manager.CurrentPopup.GetComponent<PopupControl>().Type);
         menu.SendMessage("HandleSettingsButton");
-        Assert.NotNull(scene.Manager.CurrentPopup.GetComponent<PopupSettings>());
+        GameObject settings = scene.Manager.CurrentPopup;
+        Assert.NotNull(settings.GetComponent<PopupSettings>());
+        Click(settings.GetComponent<PopupControl>().Button1);
+        Host.Frame();
+        Assert.False(settings);
         menu.SendMessage("HandleCreditsButton");
         Assert.Equal(PopupManager.PopupType.CREDITS, scene.Manager.CurrentPopup.GetComponent<PopupControl>().Type);
         foreach (string handler in new[] { "HandleRateThisGameButton", "HandlePrivacyPolicyButton", "HandleTermsOfUseButton", "HandleMoreGamesButton", "HandleLeaderboardsButton", "HandleAchievementsButton" })
@@ -198,7 +202,9 @@ public class TitleTests : WorldTest
     [Fact]
     public void CreditsBuildTheColumnScrollAndCloseAtTheEnd()
     {
-        Popups scene = PopupScene(CreditsPrefab());
+        Popups scene = PopupScene(CreditsPrefab(true), PopupPrefab(PopupManager.PopupType.CN_MENU));
+        scene.Manager.ShowPopup(PopupManager.PopupType.CN_MENU);
+        GameObject menu = scene.Manager.CurrentPopup;
         scene.Manager.ShowPopup(PopupManager.PopupType.CREDITS);
         CreditsController credits = scene.Manager.CurrentPopup.GetComponentInChildren<CreditsController>();
         CreditsCompanyName company = credits.GetComponentInChildren<CreditsCompanyName>();
@@ -215,8 +221,9 @@ public class TitleTests : WorldTest
         for (int i = 0; i < 10; i++) credits.SendMessage("SpeedUp");
         Assert.Equal(900, credits.TextSpeed);
         Assert.Equal("9x", credits.TextSpeedLabel.text);
+        // It closes once, with its close tween: the menu below stays.
         Host.Run(3f, 0.1f);
-        Assert.Empty(scene.Windows.ListWindows);
+        Assert.Equal(new[] { menu }, scene.Windows.ListWindows);
     }
 
     [Fact]
@@ -234,9 +241,9 @@ public class TitleTests : WorldTest
         Assert.Empty(scene.Windows.ListWindows);
     }
 
-    private static PopupControl CreditsPrefab()
+    private static PopupControl CreditsPrefab(bool withTween = false)
     {
-        PopupControl control = PopupPrefab(PopupManager.PopupType.CREDITS);
+        PopupControl control = PopupPrefab(PopupManager.PopupType.CREDITS, withTween);
         CreditsController credits = Child<CreditsController>(control.gameObject, "column");
         credits.TextSpeed = 100;
         credits.TextSpeedLabel = Child<UILabel>(control.gameObject, "speed");
