@@ -20,6 +20,11 @@ public class AllTowersRangeController : MonoBehaviour
 		TowerArea.SetActive(controller.IsAreaTowerAvailable);
 		TowerSlow.SetActive(controller.IsIceTowerAvailable);
 		TowerLaser.SetActive(controller.IsLaserTowerAvailable);
+		// Each indicator is sized by its tower's range.
+		SetTowerRange(TowerRange.transform, TowerRangeStats.Range, controller.IsRangedTowerAvailable);
+		SetTowerRange(TowerArea.transform, TowerAreaStats.Range, controller.IsAreaTowerAvailable);
+		SetTowerRange(TowerSlow.transform, TowerSlowStats.Range, controller.IsIceTowerAvailable);
+		SetTowerRange(TowerLaser.transform, TowerLaserStats.Range, controller.IsLaserTowerAvailable);
 	}
 	
 	 void SetTowerRange(Transform p_transform, float p_range, bool p_available)

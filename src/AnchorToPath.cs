@@ -174,12 +174,14 @@ public class AnchorToPath : MonoBehaviour
             }
         }
 
-        // Find node index in section.
+        // Find node index in section; a section with one predecessor starts its path with that
+        // predecessor's last node.
+        int pathOffset = currentSection.Previous != null && currentSection.Previous.Length == 1 ? 1 : 0;
         for (int i = 0; i < currentSection.Nodes.Length; i++)
         {
             if (currentSection.Nodes[i] == nodes[nodeIndex])
             {
-                nodeIndex = i;
+                nodeIndex = i + pathOffset;
                 break;
             }
         }

@@ -193,6 +193,11 @@ public class GameController : MonoBehaviour
         if (m_state == States.Start && Time.frameCount > m_startFrame)
         {
             m_state = States.Play;
+            // From the start of play (after the intro, if any) the camera follows the active hero.
+            if (m_cameraController != null)
+            {
+                m_cameraController.SetFollowTarget(m_activeHero, true);
+            }
         }
 
         if (m_state != States.Play)

@@ -56,7 +56,8 @@ public class HeroStateAttack : Fsm<Character>.StateBase
             return;
         }
 
-        m_nextHit = 1.0f / Mathf.Max(0.01f, p_owner.CurrentStats.AttackSpeed);
+        // The overshoot carries over, so hits keep the attack speed whatever the frame rate.
+        m_nextHit += 1.0f / Mathf.Max(0.01f, p_owner.CurrentStats.AttackSpeed);
         l_target.TakeHit(p_owner, l_attack.Damage);
     }
 }

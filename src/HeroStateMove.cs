@@ -33,6 +33,8 @@ public class HeroStateMove : Fsm<Character>.StateBase
     {
         m_hero = (Hero)p_owner;
         m_isMoving = true;
+        // The hero walks at its speed stat, which levels raise.
+        m_hero.CurrentNavMeshAgent.speed = p_owner.CurrentStats.Speed;
         m_hero.CurrentNavMeshAgent.SetDestination(m_destination);
         p_owner.PlayStateAnimation(CharacterAnimation.CharacterAnimationState.WALK);
     }

@@ -116,8 +116,8 @@ public class Section : MonoBehaviour
     //
     private void ProcessPath()
     {
-        // m_piecesLengths[k] is the curve length from the first point to point k, with 20 chord
-        // samples per piece. For 3 points the entries are [0, L1, L1+L2].
+        // m_piecesLengths[k] is the curve length from the first point to point k, with 20 chords
+        // per piece, the last ending on the piece's end point. For 3 points the entries are [0, L1, L1+L2].
         m_processedPath = GetPath();
         m_processedPoints = iTween.PathControlPointGenerator(m_processedPath);
         m_piecesLengths = new float[m_processedPath.Length];
@@ -129,7 +129,7 @@ public class Section : MonoBehaviour
             float currentLength = 0;
             // The first sample of piece 0 would repeat lastPoint, so it is skipped.
             int start = (currentPiece == 0) ? 1 : 0;
-            for (int i = start; i < STEPS; i++)
+            for (int i = start; i <= STEPS; i++)
             {
                 float percent = (currentPiece + ((float)i / (float)STEPS)) / (m_processedPath.Length - 1);
                 Vector3 newPoint = iTween.Interp(m_processedPoints, percent);

@@ -51,15 +51,25 @@ public class HeroTests : WorldTest
         GameEventController.RegisterForEvent(moves.gameObject, GameEventType.TapToMove, "Count");
         GameEventController.RegisterForEvent(moves.gameObject, GameEventType.Move, "Count");
 
+        // The hero walks at its speed stat, and the camera follows it.
+        level.Active.CurrentStats.Speed = 1;
+        Vector3 start = level.Active.transform.position;
         level.Tap(new Vector3(3, 0, -10));
         Assert.True(Near(new Vector3(3, 0.1f, -10), level.Input.InputPivot.position, 0.05f));
         Assert.Contains("sfx_click", MasterAudio.Played);
         Assert.Equal(2, moves.Received);
         Assert.True(level.Active.StateMove.IsMoving);
-        Host.Run(2f);
+        Host.Run(1f);
+        Assert.Equal(1, Vector3.Distance(start, level.Active.transform.position), 1);
+        level.Active.GoToState(level.Active.StateIdle);
+        level.Active.CurrentStats.Speed = 5;
+        level.Tap(new Vector3(3, 0, -10));
+        Host.Run(3f);
         Assert.True(Vector3.Distance(new Vector3(3, 0, -10), level.Active.transform.position) < 0.2f);
         Assert.False(level.Active.StateMove.IsMoving);
         Assert.Equal(standbyStart, standby.transform.position);
+        Assert.Same(level.Active, level.CameraRig.Target);
+        Assert.True(level.CameraRig.transform.position.x > 1);
     }
 
     [Fact]
@@ -97,10 +107,14 @@ public class HeroTests : WorldTest
     public void WithoutAForcedTargetTheHeroPicksByPriorityThenDistance()
     {
         Level level = Level.Build();
-        Character near = level.Minion(level.Active.transform.position + new Vector3(1, 0, 0));
+        Character near = level.Minion(level.Active.transform.position + new Vector3(1, 0, 0), health: 10000);
         Character far = level.Minion(level.Active.transform.position + new Vector3(0, 0, 1.8f));
         Host.Frame();
         Assert.Same(near, level.Active.TargetCharacter);
+        // Hits keep the attack speed at any frame rate: 3 a second at 10 frames a second.
+        level.Active.CurrentStats.AttackSpeed = 3;
+        Host.Run(1.9f, 0.1f);
+        Assert.Equal(10000 - 6 * 25, near.CurrentStats.Health);
 
         Character tower = Level.Unit<Tower>(level.Root.transform, "tower", Character.CharacterName.EnemyHotDog, Character.CharacterType.Tower, true, Level.Stats(100, 3), level.Active.transform.position + new Vector3(-1.9f, 0, 0), "Tower");
         tower.gameObject.SetActive(true);

@@ -45,9 +45,9 @@ public class PathTests : WorldTest
     public void SectionsMeasureTheirSplineAndPathsSumARoute()
     {
         BuildPath();
-        // Each piece is measured with 20 chords, from the previous piece's last sample.
-        Assert.InRange(m_start.Length, 9.7f, 10f);
-        Assert.InRange(m_start.GetDistance(1), 4.7f, 5f);
+        // Each piece is measured with 20 chords, up to its end point.
+        Assert.Equal(10, m_start.Length, 3);
+        Assert.Equal(5, m_start.GetDistance(1), 3);
         Assert.Equal(0, m_start.GetDistance(9));
         Assert.True(Near(new Vector3(0, 0, 7.5f), m_start.GetAtPosition(7.5f), 0.3f));
         Assert.True(Near(Vector3.zero, m_start.GetAtPosition(-3)));
@@ -55,7 +55,7 @@ public class PathTests : WorldTest
         Assert.True(m_start.GetGradientAtPercent(1).z > 0 && Mathf.Abs(m_start.GetGradientAtPercent(0.5f).x) < 0.01f);
         // The right branch starts from the start section's last node.
         // Its spline runs from the start's last node to the end's first one.
-        Assert.InRange(m_right.Length, 14.6f, 15f);
+        Assert.Equal(15, m_right.Length, 3);
 
         float right = m_path.GetLength(new int[0]);
         Assert.Equal(m_start.Length + m_right.Length + m_end.Length, right, 3);
@@ -132,6 +132,11 @@ public class PathTests : WorldTest
         Assert.True(Near(new Vector3(0, 0, 10), anchor.transform.position, 0.3f));
         anchor.Invert = false;
 
+        // The right branch's path starts with the start section's last node.
+        m_start.PathChoiceOverrides = new[] { new Section.PathChoiceOverride { Chances = new[] { 1f, 0f } } };
+        anchor.SetNearestToPosition(new Vector3(0.2f, 0, 19.7f), true);
+        Assert.True(Near(new Vector3(0, 0, 20), anchor.transform.position, 0.05f));
+
         anchor.SetNearestToPositionMinion(new Vector3(0, 0, 0), new Vector3(0.5f, 0, 2.2f));
         Assert.True(Near(new Vector3(0, 0, 2.2f), anchor.transform.position, 0.15f));
     }
@@ -152,11 +157,25 @@ public class PathTests : WorldTest
         Assert.Equal(2, Utils.RandomIndex(new[] { 0f, 0f, 3f }));
     }
 
+    private static Animation[] Holes(HiddenPathAnimationController holes, params Vector3[] positions)
+    {
+        Animation[] animations = positions.Select(p =>
+        {
+            Animation hole = Clip(Child(holes.gameObject, "hole"), "hole_action", 1);
+            hole.transform.position = p;
+            return hole;
+        }).ToArray();
+        Set(holes, "LevelHoles", animations.Select(a => a.transform).ToArray());
+        holes.gameObject.SetActive(true);
+        return animations;
+    }
+
     [Fact]
     public void MoveAlongPathWalksAtTheCharactersSpeedUpToTheEnd()
     {
         Level level = Level.Build();
         BuildPath();
+        Animation[] holes = Holes(MakeInactive<HiddenPathAnimationController>(), new Vector3(0, 0, 10), new Vector3(0, 0, 25));
         Character minion = Level.Unit<Character>(level.Root.transform, "walker", Character.CharacterName.EnemyHotDog, Character.CharacterType.Minion, true, Level.Stats(50, 1, speed: 10), Vector3.zero, "Default");
         AnchorToPath anchor = minion.gameObject.AddComponent<AnchorToPath>();
         anchor.Path = m_path;
@@ -166,7 +185,10 @@ public class PathTests : WorldTest
         Host.Run(1.5f);
         Assert.True(mover.GetIsInHiddenPath());
         Assert.True(minion.IsInHiddenPath);
+        // It goes into the hidden branch through the hole there, and comes out through the other.
+        Assert.Equal((1, 0), (holes[0].PlayHistory.Count, holes[1].PlayHistory.Count));
         Host.Run(4f);
+        Assert.Equal((1, 1), (holes[0].PlayHistory.Count, holes[1].PlayHistory.Count));
         Assert.Equal(anchor.PathLength, anchor.PathPosition, 3);
         Assert.True(Near(new Vector3(0, 0, 30), minion.transform.position));
     }
@@ -189,14 +211,7 @@ public class PathTests : WorldTest
     {
         HiddenPathAnimationController.ActivateHoleNear(Vector3.zero);
         var holes = MakeInactive<HiddenPathAnimationController>();
-        Animation[] animations = new[] { new Vector3(0, 0, 0), new Vector3(4, 0, 0), new Vector3(-4, 0, 0) }.Select(p =>
-        {
-            Animation hole = Clip(Child(holes.gameObject, "hole"), "hole_action", 1);
-            hole.transform.position = p;
-            return hole;
-        }).ToArray();
-        Set(holes, "LevelHoles", animations.Select(a => a.transform).ToArray());
-        holes.gameObject.SetActive(true);
+        Animation[] animations = Holes(holes, new Vector3(0, 0, 0), new Vector3(4, 0, 0), new Vector3(-4, 0, 0));
         var second = holes.gameObject.AddComponent<HiddenPathAnimationController>();
         Host.Frame();
         Assert.False(second);

@@ -211,9 +211,12 @@ public class TowerTests : WorldTest
         ranges.TowerArea = Child(ranges.gameObject, "area");
         ranges.TowerSlow = Child(ranges.gameObject, "slow");
         ranges.TowerLaser = Child(ranges.gameObject, "laser");
+        ranges.TowerRangeStats = Level.Stats(100, 5.38f);
+        ranges.TowerAreaStats = ranges.TowerSlowStats = ranges.TowerLaserStats = Level.Stats(100, 2.69f);
         ranges.gameObject.SetActive(true);
         Host.Frame();
         Assert.True(ranges.TowerRange.activeSelf);
+        Assert.Equal(2, ranges.TowerRange.transform.localScale.x, 3);
         Assert.False(ranges.TowerSlow.activeSelf);
         Assert.True(ranges.TowerLaser.activeSelf);
     }
