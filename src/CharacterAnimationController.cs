@@ -35,9 +35,21 @@ public class CharacterAnimationController : MonoBehaviour
         return l_clip == null ? null : l_clip.ClipName;
     }
 
+    /// <summary>
+    /// Among inactive children too: the end of the level hides a base, then reads its clips.
+    /// </summary>
+    private exSpriteAnimation SpriteAnimation
+    {
+        get
+        {
+            exSpriteAnimation[] l_animations = GetComponentsInChildren<exSpriteAnimation>(true);
+            return l_animations.Length > 0 ? l_animations[0] : null;
+        }
+    }
+
     public void PlayAnimation(string p_name)
     {
-        exSpriteAnimation l_animation = GetComponentInChildren<exSpriteAnimation>();
+        exSpriteAnimation l_animation = SpriteAnimation;
         if (l_animation != null && !string.IsNullOrEmpty(p_name))
         {
             l_animation.Play(p_name);
@@ -49,7 +61,7 @@ public class CharacterAnimationController : MonoBehaviour
     /// </summary>
     public float GetAnimationLength(string p_name)
     {
-        exSpriteAnimation l_animation = GetComponentInChildren<exSpriteAnimation>();
+        exSpriteAnimation l_animation = SpriteAnimation;
         exSpriteAnimState l_state = l_animation == null || p_name == null ? null : l_animation.GetAnimation(p_name);
         return l_state == null ? 0 : l_state.length;
     }

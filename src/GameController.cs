@@ -250,12 +250,13 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// On the frame after the win, when the goals have seen it, the result goes into the profile
-    /// for the level: the best score, all missions, the minions killed and the duration.
+    /// Two frames after the win the result goes into the profile for the level: the best score, all
+    /// missions, the minions killed and the duration. Goals that complete on seeing the win may
+    /// step on the next frame, and GoalController hands their points on by the frame after.
     /// </summary>
     void LateUpdate()
     {
-        if (m_state != States.Win || m_resultSaved || Time.frameCount <= m_winFrame || GameProfileController.Instance == null)
+        if (m_state != States.Win || m_resultSaved || Time.frameCount <= m_winFrame + 1 || GameProfileController.Instance == null)
         {
             return;
         }

@@ -19,10 +19,15 @@ public class VictoryCondition : MonoBehaviour
     }
 
     /// <summary>
-    /// The count moved; it completes the goal once it reaches the target.
+    /// The count moved; it completes the goal once it reaches the target. A completed goal counts
+    /// no more, so its points are not given twice.
     /// </summary>
     protected void Step(int p_count, int p_target)
     {
+        if (GoalCompleted)
+        {
+            return;
+        }
         AdvancedStep = true;
         if (p_count >= p_target)
         {

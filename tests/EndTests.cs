@@ -24,10 +24,13 @@ public class EndTests : WorldTest
         var subA = MakeInactive<UseSpecialAttacks>();
         subA.BothHeroes = true;
         subA.NumberOfSpecials = 1;
-        var subB = MakeInactive<RepairedTowers>();
+        var subB = MakeInactive<LevelTimeFinish>();
+        subB.SecondsToFinish = 1000;
         Make<TowerController>();
         foreach (VictoryCondition goal in new VictoryCondition[] { main, subA, subB }) goal.gameObject.SetActive(true);
         m_goals = GoalTests.Goals(main, subA, subB);
+        // Updated after the goal controller, it steps on seeing the win; its points come a frame later.
+        subB.transform.parent = new GameObject("late_goals").transform;
 
         PopupControl victory = PopupPrefab(PopupManager.PopupType.VICTORY);
         Wire(victory.gameObject.AddComponent<VictoryScreen>()).gameObject.AddComponent<FeedbackDispatcher>();
@@ -127,11 +130,15 @@ public class EndTests : WorldTest
     public void LosingShowsTheDefeatPopupWithTheSeasonsLoop()
     {
         BuildLevel();
+        m_end.DefeatObject.SetActive(false);
         m_level.HeroBase.TakeHit(null, 5000);
         Host.Frames(2);
         Assert.Equal(GameController.States.Lose, m_level.Game.CurrentState);
         Assert.Same(m_level.HeroBase, m_level.CameraRig.Target);
-        Host.Run(2.2f);
+        // The defeat text waits for the hidden enemy base's clip (1 s) and one more second.
+        Host.Run(1.5f);
+        Assert.False(m_end.DefeatObject.activeSelf);
+        Host.Run(0.7f);
         Assert.True(m_end.DefeatObject.activeSelf);
         Host.Run(2.1f);
         Assert.NotNull(m_popups.Manager.CurrentPopup.GetComponent<DefeatScreen>());

@@ -234,6 +234,11 @@ public class GoalTests : WorldTest
         Assert.Equal(goals.GetProgression(main), steps.text);
         Assert.Equal(0.5f, goals.GoalUpdate.transform.Find("misison_progress/fill").GetComponent<UISprite>().fillAmount);
         Assert.Equal("1/3", goals.TrackGoalsCompleted());
+        // A completed goal counts no more: another mini base gives no second points.
+        int points = LevelScoreController.Instance.GetFinalScore(0) - LevelScoreController.Instance.GetKillScore();
+        Enemy(Character.CharacterName.MiniBaseEnemy, Character.CharacterType.Base).TakeHit(null, 50);
+        Host.Frame();
+        Assert.Equal(points, LevelScoreController.Instance.GetFinalScore(0) - LevelScoreController.Instance.GetKillScore());
 
         // Each popup stays 5 s, then hides before the next one shows.
         Host.Run(5.5f);
