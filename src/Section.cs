@@ -117,7 +117,8 @@ public class Section : MonoBehaviour
     private void ProcessPath()
     {
         // m_piecesLengths[k] is the curve length from the first point to point k, with 20 chords
-        // per piece, the last ending on the piece's end point. For 3 points the entries are [0, L1, L1+L2].
+        // per piece, the last ending on the piece's end point. For 3 points the entries are
+        // [0, L1, L1+L2].
         m_processedPath = GetPath();
         m_processedPoints = iTween.PathControlPointGenerator(m_processedPath);
         m_piecesLengths = new float[m_processedPath.Length];
