@@ -175,11 +175,13 @@ public class AnchorToPath : MonoBehaviour
         }
 
         // Find node index in section; a section with one predecessor starts its path with that
-        // predecessor's last node.
+        // predecessor's last node. A section without the nearest node is entered at its start.
         int pathOffset = currentSection.Previous != null && currentSection.Previous.Length == 1 ? 1 : 0;
+        Node nearestNode = nodes[nodeIndex];
+        nodeIndex = 0;
         for (int i = 0; i < currentSection.Nodes.Length; i++)
         {
-            if (currentSection.Nodes[i] == nodes[nodeIndex])
+            if (currentSection.Nodes[i] == nearestNode)
             {
                 nodeIndex = i + pathOffset;
                 break;
@@ -299,10 +301,12 @@ public class AnchorToPath : MonoBehaviour
                 randomChoiceIndex++;
             }
         }
-        // Find node index in section.
+        // Find node index in section; a section without the nearest node is entered at its start.
+        Node nearestNode = nodes[nodeIndex];
+        nodeIndex = 0;
         for (int i = 0; i < currentSection.Nodes.Length; i++)
         {
-            if (currentSection.Nodes[i] == nodes[nodeIndex])
+            if (currentSection.Nodes[i] == nearestNode)
             {
                 nodeIndex = i;
                 break;

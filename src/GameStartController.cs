@@ -113,7 +113,8 @@ public class GameStartController : MonoBehaviour
             m_startedNoise = true;
         }
 
-        if (_time <= Duration)
+        // A long frame can jump past Duration before the car window; the car then plays at once.
+        if (_time <= Duration || !_playedCarAnimation)
         {
             // The camera runs backwards along the intro path, from its end (1) to its start (0)
             // over Duration. With Duration 8 and _time 2, it sits at 0.75.

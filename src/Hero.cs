@@ -152,7 +152,8 @@ public class Hero : Character
         m_blockingInput = false;
 
         //Input setup
-        _inputController = GameObject.Find("InputController").GetComponent<InputController>();
+        GameObject l_inputObject = GameObject.Find("InputController");
+        _inputController = l_inputObject != null ? l_inputObject.GetComponent<InputController>() : null;
 
         // Both heroes subscribe to the same controller events; the IsActive check in each handler
         // decides which one responds.
@@ -297,9 +298,10 @@ public class Hero : Character
             return;
         }
 
-        // The clicked transform may be the tower itself or a child of it; the parent is checked
-        // first.
-        Tower l_tower = (p_tower.transform.parent.GetComponent<Tower>() ?? p_tower.transform.GetComponent<Tower>());
+        // The clicked transform may be the tower itself or a child of it; the parent, if any, is
+        // checked first.
+        Transform l_parent = p_tower.transform.parent;
+        Tower l_tower = ((l_parent != null ? l_parent.GetComponent<Tower>() : null) ?? p_tower.transform.GetComponent<Tower>());
 
         if (l_tower == null)
         {
@@ -349,7 +351,8 @@ public class Hero : Character
             return;
         }
 
-        Character l_enemy = (p_enemy.transform.parent.GetComponent<Character>() ?? p_enemy.transform.GetComponent<Character>());
+        Transform l_parent = p_enemy.transform.parent;
+        Character l_enemy = ((l_parent != null ? l_parent.GetComponent<Character>() : null) ?? p_enemy.transform.GetComponent<Character>());
 
         if (l_enemy == null)
         {
@@ -394,8 +397,10 @@ public class Hero : Character
         }
 
         // The clicked collider may sit up to two levels below the base's Character component; the
-        // outermost level is tried first.
-        Character l_enemy = (p_base.transform.parent.parent.GetComponent<Character>() ?? p_base.transform.parent.GetComponent<Character>()) ?? p_base.transform.GetComponent<Character>();
+        // outermost level that exists is tried first.
+        Transform l_parent = p_base.transform.parent;
+        Transform l_grandparent = l_parent != null ? l_parent.parent : null;
+        Character l_enemy = ((l_grandparent != null ? l_grandparent.GetComponent<Character>() : null) ?? (l_parent != null ? l_parent.GetComponent<Character>() : null)) ?? p_base.transform.GetComponent<Character>();
 
         // While the wall is up, only a MiniBaseEnemy can be selected from a base click; a click on
         // the enemy base itself is a click on the wall, handled below.

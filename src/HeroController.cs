@@ -116,7 +116,8 @@ public class HeroController : MonoBehaviour {
 
     void OnDestroy()
     {
-        m_instance = null;
+        // Only the registered instance clears the slot; a removed duplicate leaves it.
+        if (m_instance == this) m_instance = null;
     }
     //END
 

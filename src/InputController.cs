@@ -192,9 +192,9 @@ public class InputController : MonoBehaviour {
             return;                                                                 // Case: Coasting Finished Execution
         }
 
-        // The virtual pointer advances by the per-frame drag delta in pixels. The camera is moved
-        // so the ground point first under it stays under it.
-        m_coastingScreenPosition += (Vector2)m_coastingSpeed;
+        // The virtual pointer advances by the per-frame drag delta in pixels (its y unscaled from
+        // the aspect ratio). The camera is moved so the ground point first under it stays under it.
+        m_coastingScreenPosition += new Vector2(m_coastingSpeed.x, m_coastingSpeed.y / m_dragAspectRatio);
         float enter;
         Ray ray = Camera.main.ScreenPointToRay(m_coastingScreenPosition);
 
@@ -255,7 +255,7 @@ public class InputController : MonoBehaviour {
         m_clickTotalDisplacement        = Vector2.zero;
         m_isDragging                    = false;
 
-        m_isCoasting                    = false;                                    // Stops coasting
+        StopCoasting();                                                             // Stops coasting
     }
 
     void ProcessButtonHold(Vector2 p_clickPosition) {
@@ -342,22 +342,25 @@ public class InputController : MonoBehaviour {
     /// compound from frame to frame.
     /// </summary>
     void ProcessPinch() {
-        // Stops coasting/dragging and starts to pinch in/out
+        // Stops coasting/dragging and starts to pinch in/out; the camera lerp that they turned off
+        // comes back.
+        if (m_isDragging) GameController.Instance.CameraController.EnableLerp();
         m_isDragging = false;
-        m_isCoasting = false;
+        StopCoasting();
 
         if (!m_isPinching) {
             m_isPinching = true;
 
             m_touchOneIndex = Input.GetTouch(0).fingerId;
             m_touchTwoIndex = Input.GetTouch(1).fingerId;
-            m_touchOneStart = Input.GetTouch(m_touchOneIndex).position;
-            m_touchTwoStart = Input.GetTouch(m_touchTwoIndex).position;
+            m_touchOneStart = Input.GetTouch(0).position;
+            m_touchTwoStart = Input.GetTouch(1).position;
             m_currentCameraFov = GameController.Instance.CameraController.CurrentCamera.fieldOfView;
             m_initialPinchDistance = Vector2.Distance(m_touchOneStart, m_touchTwoStart);
         }
 
-        float pinchDistance = Vector2.Distance(Input.GetTouch(m_touchOneIndex).position, Input.GetTouch(m_touchTwoIndex).position);
+        // The two fingers are looked up by fingerId, which is not an index into the touches.
+        float pinchDistance = Vector2.Distance(Array.Find(Input.touches, t => t.fingerId == m_touchOneIndex).position, Array.Find(Input.touches, t => t.fingerId == m_touchTwoIndex).position);
         // Spreading the fingers from 200 px to 400 px gives 0.5, so an FOV of 25 becomes 12.5
         // (zoom in).
         float velocity = m_initialPinchDistance / pinchDistance;    // is inverted because to acomplish the right feeding effect
@@ -437,8 +440,9 @@ public class InputController : MonoBehaviour {
         }
 
         if (p_target.gameObject.layer == LayerMask.NameToLayer("Tower")) {
-            // Tower colliders are expected on a child of the object that carries Tower.
-            Tower targetTower = p_target.parent.gameObject.GetComponent<Tower>();
+            // Tower colliders are expected on a child of the object that carries Tower, or on a
+            // top-level tower itself.
+            Tower targetTower = (p_target.parent != null ? p_target.parent : p_target).gameObject.GetComponent<Tower>();
             if (targetTower == null) {
                 Debug.LogWarning("InputController.ActionClick: Could not check if tower is allied. Ignoring condition.");
                 if (this.ActionTower != null) {

@@ -7,7 +7,7 @@ public class Node : MonoBehaviour
         get
         {
             // Returns null unless the node is a direct child of a Section.
-            return transform.parent.GetComponent<Section>();
+            return transform.parent != null ? transform.parent.GetComponent<Section>() : null;
         }
     }
 

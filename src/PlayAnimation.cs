@@ -41,8 +41,8 @@ public class PlayAnimation : MonoBehaviour
 
 	void Update()
 	{
-		// Check the status of the requested clip.
-		Target.IsPlaying( ClipName );
+		// Check the status of the requested clip; without a Target, Play finds one first.
+		if ( Target != null ) Target.IsPlaying( ClipName );
 	}
 
 	IEnumerator Play ()

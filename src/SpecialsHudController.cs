@@ -103,7 +103,7 @@ public class SpecialsHudController : MonoBehaviour
             ReturnBaseCooldown.fillAmount = 0.0f;
         }
 
-        ReturnBaseButtonCollider.enabled = true;
+        ReturnBaseButtonCollider.enabled = GameController.Instance.ReturnCooldown <= 0.0f;
     }
 
     // UpdateIcons
@@ -239,7 +239,7 @@ public class SpecialsHudController : MonoBehaviour
 		// Level 3 unlocks the first special and level 5 the second.
 		if(eventHero.CurrentLevel == 3)
 		{
-            if (m_specialLockMapper[m_hero.SelfCharacterName].Special1Locked == true)
+            if (m_specialLockMapper[eventHero.SelfCharacterName].Special1Locked == true)
             {
                 StartCoroutine(AnimateSpecialUnlock(eventHero, AttackHud1, 1));
             }
@@ -247,7 +247,7 @@ public class SpecialsHudController : MonoBehaviour
 		
 		if(eventHero.CurrentLevel == 5)
 		{
-            if (m_specialLockMapper[m_hero.SelfCharacterName].Special2Locked == true)
+            if (m_specialLockMapper[eventHero.SelfCharacterName].Special2Locked == true)
             {
                 StartCoroutine(AnimateSpecialUnlock(eventHero, AttackHud2, 2));
             }

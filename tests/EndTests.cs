@@ -200,7 +200,8 @@ public class EndTests : WorldTest
         Assert.False(m_level.Active.gameObject.activeSelf);
         Assert.False(hudChild.activeSelf);
 
-        Host.Run(2.1f);
+        // Long frames jump past the car's window; it plays on the first frame after.
+        Host.Run(2.45f, 0.35f);
         Assert.Equal(6, Shown<TweenAlpha>("start_label").delay);
         Host.Run(1.1f);
         Assert.Equal("intro_text", m_popups.Manager.CurrentPopup.GetComponent<PopupControl>().MessageLabel.text);

@@ -17,6 +17,9 @@ public class HeroTests : WorldTest
         Assert.True(Near(level.SpawnPoint.position, level.Active.transform.position));
         Assert.Same(level.UICamera, level.Active.GetComponentInChildren<exSprite>().renderCamera);
         Assert.Equal(100, level.Active.CurrentStats.Health);
+        Make<HeroController>();
+        Host.Frame();
+        Assert.Same(level.Heroes, HeroController.Instance);
     }
 
     [Fact]
@@ -91,7 +94,7 @@ public class HeroTests : WorldTest
     public void TappedEnemyIsChasedAndKilledForExperienceAndScore()
     {
         Level level = Level.Build();
-        Character minion = level.Minion(new Vector3(0, 0, 0));
+        Character minion = Level.TopLevel(level.Minion(new Vector3(0, 0, 0)));
         level.Tap(minion.transform.position);
         Assert.Same(minion, level.Active.TargetCharacter);
         Assert.True(level.Active.ForceAttack);
@@ -135,6 +138,9 @@ public class HeroTests : WorldTest
         Assert.True(level.Active.StateMove.IsMoving);
 
         level.Game.WallIsUp = false;
+        // A top-level base with its collider one level down.
+        level.EnemyBase.transform.parent = null;
+        level.EnemyBase.transform.Find("colliders/hit").parent = level.EnemyBase.transform;
         level.Tap(level.EnemyBase.transform.position);
         Assert.Same(level.EnemyBase, level.Active.TargetCharacter);
         Host.Run(8f);
@@ -279,15 +285,40 @@ public class HeroTests : WorldTest
 
         Assert.False(level.CameraRig.SetCameraPosition(new Vector3(9, 10, -10), true));
         Assert.True(level.CameraRig.transform.position.x <= 5);
+
+        // A tap while the camera coasts stops it; following then comes back smoothly.
+        for (int i = 0; i <= 6; i++)
+        {
+            Host.SetMouse(from + new Vector3(20 * i, 0, 0), i < 6);
+            Host.Frame();
+        }
+        level.Tap(new Vector3(1, 0, -12));
+        FollowsSmoothlyAfterTheDelay(level);
+    }
+
+    private static void FollowsSmoothlyAfterTheDelay(Level level)
+    {
+        Assert.False(level.CameraRig.IsFollowingTarget);
+        Host.Run(2.1f);
+        Assert.True(level.CameraRig.IsFollowingTarget);
+        Vector3 followed = level.CameraRig.transform.position;
+        Host.Frame();
+        Assert.NotEqual(followed, level.CameraRig.transform.position);
     }
 
     [Fact]
     public void PinchZoomsAndATapResumesFollowingAfterTheDelay()
     {
         Level level = Level.Build();
-        Host.SetTouches(new Touch { fingerId = 0, position = new Vector2(400, 300) }, new Touch { fingerId = 1, position = new Vector2(500, 300) });
+        // The pinch starts during a drag, with fingers whose ids are not touch indices.
+        Host.SetMouse(new Vector3(600, 300, 0), true);
         Host.Frame();
-        Host.SetTouches(new Touch { fingerId = 0, position = new Vector2(350, 300) }, new Touch { fingerId = 1, position = new Vector2(550, 300) });
+        Host.SetMouse(new Vector3(500, 300, 0), true);
+        Host.Frame();
+        Host.SetMouse(new Vector3(500, 300, 0), false);
+        Host.SetTouches(new Touch { fingerId = 3, position = new Vector2(400, 300) }, new Touch { fingerId = 2, position = new Vector2(500, 300) });
+        Host.Frame();
+        Host.SetTouches(new Touch { fingerId = 3, position = new Vector2(350, 300) }, new Touch { fingerId = 2, position = new Vector2(550, 300) });
         Host.Frame();
         Assert.Equal(12.5f, level.CameraRig.CurrentCamera.fieldOfView, 2);
         Host.SetTouches();
@@ -295,9 +326,7 @@ public class HeroTests : WorldTest
 
         level.CameraRig.SetCameraPosition(new Vector3(2, 10, -10), false);
         level.Tap(new Vector3(1, 0, -12));
-        Assert.False(level.CameraRig.IsFollowingTarget);
-        Host.Run(2.1f);
-        Assert.True(level.CameraRig.IsFollowingTarget);
+        FollowsSmoothlyAfterTheDelay(level);
     }
 
     [Fact]

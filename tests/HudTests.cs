@@ -175,6 +175,18 @@ public class HudTests : WorldTest
         Host.Frame();
         Assert.Equal("special_mordecai_2", two.Icon.spriteName);
 
+        // The standby hero's own locks decide its unlocks.
+        Hero standby = m_level.Game.StandbyHero;
+        standby.CurrentLevel = 3;
+        GameEventController.FireEvent(GameEventType.LevelUp, 3, standby);
+        standby.CurrentLevel = 5;
+        GameEventController.FireEvent(GameEventType.LevelUp, 5, standby);
+        Host.Run(10f);
+        m_level.Game.SwitchHero();
+        Host.Frame();
+        Assert.Equal("special_rigby_1", one.Icon.spriteName);
+        Assert.Equal("special_rigby_2", two.Icon.spriteName);
+
         GameEventController.FireEvent(GameEventType.LevelUp);
     }
 

@@ -166,6 +166,17 @@ public class Level
         return level;
     }
 
+    /// <summary>Moves the unit to the top of the scene with its collider on itself.</summary>
+    public static T TopLevel<T>(T unit) where T : Character
+    {
+        SphereCollider hit = unit.GetComponentInChildren<SphereCollider>();
+        hit.enabled = false;
+        unit.transform.parent = null;
+        unit.gameObject.layer = hit.gameObject.layer;
+        unit.gameObject.AddComponent<SphereCollider>().radius = 0.5f;
+        return unit;
+    }
+
     public Hero Active { get { return Game.ActiveHero; } }
 
     /// <summary>A press and release on the screen point where the world point shows.</summary>

@@ -139,6 +139,13 @@ public class PathTests : WorldTest
 
         anchor.SetNearestToPositionMinion(new Vector3(0, 0, 0), new Vector3(0.5f, 0, 2.2f));
         Assert.True(Near(new Vector3(0, 0, 2.2f), anchor.transform.position, 0.15f));
+
+        // Routes that miss the nearest node's section enter the one where they end at its start.
+        m_start.PathChoiceOverrides[0].Chances = new[] { 0f, 1f };
+        for (int i = 2; i < 5; i++) m_end.AddNewNode(i);
+        m_end.SendMessage("OnDrawGizmos");
+        anchor.SetNearestToPosition(new Vector3(0.2f, 0, 15.1f));
+        Assert.Equal(m_start.Length + m_left.Length, anchor.PathPosition, 3);
     }
 
     [Fact]

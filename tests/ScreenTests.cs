@@ -218,6 +218,11 @@ public class ScreenTests : WorldTest
         Animation target = Make<Animation>();
         PlayAnimation play = Player(target, "close", 1f);
         play.PlayDirection = PlayAnimation.Direction.Backward;
+        // Without a Target it waits for a click to find its child's.
+        target.transform.parent = play.transform;
+        play.Target = null;
+        Host.Frame();
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
         Click(play.gameObject);
         Assert.Equal(-1, target["close"].speed);
         Host.Run(0.5f, 0.1f);

@@ -225,7 +225,7 @@ public class TowerTests : WorldTest
     public void TheHeroDestroysATappedEnemyTower()
     {
         BuildTowers();
-        Tower enemy = m_ui.GetComponentsInChildren<BuildButtonUIController>(true).First(b => b.Target.IsEnemy).Target;
+        Tower enemy = Level.TopLevel(m_ui.GetComponentsInChildren<BuildButtonUIController>(true).First(b => b.Target.IsEnemy).Target);
         m_level.Tap(enemy.transform.position);
         Assert.Same(enemy, m_level.Active.TargetCharacter);
         Host.Run(6f);

@@ -112,6 +112,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return s_current.keys.Contains(key) && !s_previous.keys.Contains(key); }
         public static int touchCount { get { return s_current.touches.Length; } }
         public static Touch GetTouch(int index) { return s_current.touches[index]; }
+        public static Touch[] touches { get { return s_current.touches; } }
     }
 
     public enum KeyCode { None = 0, Escape = 27, Space = 32 }
