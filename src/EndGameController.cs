@@ -126,14 +126,15 @@ public class EndGameController : MonoBehaviour
 	
 	IEnumerator EndGame()
 	{
-		// The wait always follows the enemy base's clip. A Base type waits for its destroyed clip
-		// plus 1 s, for example 2.5 s becomes 3.5 s. Any other type waits for its death clip minus
-		// 1 s.
-		CharacterAnimationController animController = Controller.EnemyBase.AnimationController;
+		// The wait follows the clip of the base that fell: the enemy base on a win, the hero base
+		// on a loss. A Base type waits for its destroyed clip plus 1 s, for example 2.5 s becomes
+		// 3.5 s. Any other type waits for its death clip minus 1 s.
+		Character endBase = _gameWin ? Controller.EnemyBase : Controller.HeroBase;
+		CharacterAnimationController animController = endBase.AnimationController;
 		string animName;
 		float animDuration;
 		
-		if(Controller.EnemyBase.SelfCharacterType == Character.CharacterType.Base)
+		if(endBase.SelfCharacterType == Character.CharacterType.Base)
 		{
 			animName = animController.GetAnimationState(CharacterAnimation.CharacterAnimationState.DESTROYED);
 			animDuration = animController.GetAnimationLength(animName) + 1f;

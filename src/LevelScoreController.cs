@@ -223,6 +223,10 @@ public class LevelScoreController : MonoBehaviour {
         }
 
         // Verify 
+        if (p_score >= threeStarsScore) {
+            return NumberStars.Three;
+        }
+
         if (p_score >= twoStarsScore) {
             return NumberStars.Two;
         }
@@ -243,9 +247,9 @@ public class LevelScoreController : MonoBehaviour {
     }
 
     public int GetTwoStarsScore(LevelName p_levelId) {
-        if (m_levelScoreMap == null) return -1;
+        // A missing map or a level without an entry gives -1.
+        if (m_levelScoreMap == null || m_levelScoreMap[p_levelId] == null) return -1;
 
-        // Returns null's field if the level has no entry, because only a missing map is guarded.
         return m_levelScoreMap[p_levelId].TwoStarsScore;
     }
 
@@ -258,7 +262,7 @@ public class LevelScoreController : MonoBehaviour {
 
     // Returns the information for the full star (generic level)
     public int GetThreeStarsScore(LevelName p_levelId) {
-        if (m_levelScoreMap == null) return -1;
+        if (m_levelScoreMap == null || m_levelScoreMap[p_levelId] == null) return -1;
         return m_levelScoreMap[p_levelId].ThreeStarsScore;
     }
 

@@ -212,11 +212,11 @@ public class VictoryScreen : MonoBehaviour {
 			if(!SecondStar.activeInHierarchy)
 			{
 				// The second star needs the two-star score or all missions finished. The third
-				// star needs all missions finished.
+				// star needs the three-star score or all missions finished.
 				if(m_finalScore >= m_twoStarScore || m_finishedAllMissions)
 					SecondStar.SetActive(true);
 			}
-			if(!ThirdStar.activeInHierarchy && m_finishedAllMissions)
+			if(!ThirdStar.activeInHierarchy && (m_finalScore >= m_threeStarScore || m_finishedAllMissions))
 			{
 				ThirdStar.SetActive(true);
 				GameEventController.FireEvent(GameEventType.Score3Stars, LevelNamesExtensions.GetLevelName(Application.loadedLevelName));
@@ -302,7 +302,6 @@ public class VictoryScreen : MonoBehaviour {
 				
 				SubGoalAProgression.text = texto;
 				
-				m_lerpHelper += Time.fixedDeltaTime/missionDuration;
 				if(m_lerpHelper >= 1f)
 				{
 					m_countMissions++;
@@ -332,7 +331,6 @@ public class VictoryScreen : MonoBehaviour {
 				
 				SubGoalBProgression.text = texto;
 				
-				m_lerpHelper += Time.fixedDeltaTime/missionDuration;
 				if(m_lerpHelper >= 1f)
 				{
 					m_countMissions++;
@@ -364,7 +362,7 @@ public class VictoryScreen : MonoBehaviour {
 			TimeSpan ts = TimeSpan.FromSeconds(animTime);
 			
 			string texto;
-			if(ts.Hours > 0) 
+			if(ts.Hours == 0) 
 			{
 				texto = string.Format("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
 			}
@@ -388,7 +386,7 @@ public class VictoryScreen : MonoBehaviour {
 				// The last lerp step stops short of 1, so the exact duration is written once the
 				// stage ends.
 				ts = TimeSpan.FromSeconds(m_gameDuration);
-				if(ts.Hours > 0) 
+				if(ts.Hours == 0) 
 				{
 					GameTime.text = string.Format("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
 				}
@@ -454,11 +452,12 @@ public class VictoryScreen : MonoBehaviour {
 					return;
 				}
 			}
-			// The third star is given only when all missions are complete, and it is shown before
-			// the count-up goes on.
-			if(!ThirdStar.activeInHierarchy && m_finishedAllMissions)
+			// The third star is given when the running score reaches the three-star threshold or
+			// all missions are complete, and it is shown before the count-up goes on.
+			if(!ThirdStar.activeInHierarchy && ((int)animPoints >= m_threeStarScore || m_finishedAllMissions))
 			{
 				ThirdStar.SetActive(true);
+				GameEventController.FireEvent(GameEventType.Score3Stars, LevelNamesExtensions.GetLevelName(Application.loadedLevelName));
 				m_waitTime = m_popsAnimationLength;
 				PopsSpriteAnimation.Play(PopsMagicAnimation);
 				return;
@@ -485,23 +484,24 @@ public class VictoryScreen : MonoBehaviour {
 				// Any star still missing when the count-up ends is awarded here.
 				if(!SecondStar.activeInHierarchy)
 				{
-					if((int)animPoints >= m_twoStarScore || m_finishedAllMissions)
+					if(m_finalScore >= m_twoStarScore || m_finishedAllMissions)
 					{
 						SecondStar.SetActive(true);
 						m_waitTime = m_popsAnimationLength;
 						PopsSpriteAnimation.Play(PopsMagicAnimation);
 					}
 				}
-				if(!ThirdStar.activeInHierarchy && m_finishedAllMissions)
+				if(!ThirdStar.activeInHierarchy && (m_finalScore >= m_threeStarScore || m_finishedAllMissions))
 				{
 					ThirdStar.SetActive(true);
+					GameEventController.FireEvent(GameEventType.Score3Stars, LevelNamesExtensions.GetLevelName(Application.loadedLevelName));
 					m_waitTime = m_popsAnimationLength;
 					PopsSpriteAnimation.Play(PopsMagicAnimation);
 				}
 				
 				if(PopsSpriteAnimation != null)
 				{
-					float clipDuration = PopsSpriteAnimation.GetAnimation(PopsMagicAnimation).length;
+					float clipDuration = m_popsAnimationLength;
 					// Pops returns to the idle clip after one magic clip has played.
 					Invoke("ReturnToPopsIdleAnimation",clipDuration);	
 				}

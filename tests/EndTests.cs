@@ -15,10 +15,7 @@ public class EndTests : WorldTest
     {
         m_profile = Profile();
         m_level = Level.Build();
-        CharacterAnimationController animations = m_level.EnemyBase.gameObject.AddComponent<CharacterAnimationController>();
-        animations.SetAnimationName(CharacterAnimation.CharacterAnimationState.DESTROYED, "destroyed");
-        m_level.EnemyBase.gameObject.AddComponent<exSpriteAnimation>().animations.Add(new exSpriteAnimClip { name = "destroyed", length = 1 });
-        Set(m_level.EnemyBase, "m_animationController", animations);
+        DestroyedClip(m_level.EnemyBase, 1);
         var main = MakeInactive<DestroyedMinions>();
         main.MinionsToDestroy = 1;
         var subA = MakeInactive<UseSpecialAttacks>();
@@ -40,6 +37,14 @@ public class EndTests : WorldTest
         m_end = Wire(MakeInactive<EndGameController>());
         m_end.gameObject.SetActive(true);
         Host.Frame();
+    }
+
+    private static void DestroyedClip(Character unit, float length)
+    {
+        CharacterAnimationController animations = unit.gameObject.AddComponent<CharacterAnimationController>();
+        animations.SetAnimationName(CharacterAnimation.CharacterAnimationState.DESTROYED, "destroyed");
+        unit.gameObject.AddComponent<exSpriteAnimation>().animations.Add(new exSpriteAnimClip { name = "destroyed", length = length });
+        Set(unit, "m_animationController", animations);
     }
 
     private static PopupControl PauseScreenPrefab()
@@ -118,7 +123,8 @@ public class EndTests : WorldTest
         Assert.True(victory.FirstStar.activeSelf);
         Assert.True(victory.NewRecord.activeSelf);
         Assert.True(victory.MainGoalCheck.activeSelf && victory.SubGoalACheck.activeSelf);
-        Assert.False(victory.ThirdStar.activeSelf);
+        // Not every mission is done, but the score reaches the three-star threshold.
+        Assert.True(victory.ThirdStar.activeSelf);
 
         victory.SendMessage("GoToNextLevel");
         Host.Frame();
@@ -130,13 +136,14 @@ public class EndTests : WorldTest
     public void LosingShowsTheDefeatPopupWithTheSeasonsLoop()
     {
         BuildLevel();
+        DestroyedClip(m_level.HeroBase, 2);
         m_end.DefeatObject.SetActive(false);
         m_level.HeroBase.TakeHit(null, 5000);
         Host.Frames(2);
         Assert.Equal(GameController.States.Lose, m_level.Game.CurrentState);
         Assert.Same(m_level.HeroBase, m_level.CameraRig.Target);
-        // The defeat text waits for the hidden enemy base's clip (1 s) and one more second.
-        Host.Run(1.5f);
+        // The defeat text waits for the hero base's clip (2 s) and one more second.
+        Host.Run(2.5f);
         Assert.False(m_end.DefeatObject.activeSelf);
         Host.Run(0.7f);
         Assert.True(m_end.DefeatObject.activeSelf);
@@ -264,12 +271,15 @@ public class EndTests : WorldTest
             new exSpriteAnimClip { name = "pops_magic", length = 0.5f }, new exSpriteAnimClip { name = "pops_idle", length = 1 }
         });
         m_level.Game.WallIsUp = false;
+        var threeStars = Make<EventCounter>();
+        GameEventController.RegisterForEvent(threeStars.gameObject, GameEventType.Score3Stars, "Count");
         m_level.EnemyBase.TakeHit(null, 500);
         Host.Run(4.5f);
         VictoryScreen victory = m_popups.Manager.CurrentPopup.GetComponent<VictoryScreen>();
         Host.Frames(600);
         Assert.Equal(LevelScoreController.Instance.GetFinalScore().ToString(), victory.GameScore.text);
-        Assert.True(victory.SecondStar.activeSelf);
+        Assert.True(victory.SecondStar.activeSelf && victory.ThirdStar.activeSelf);
+        Assert.Equal(1, threeStars.Received);
         Assert.Equal("pops_idle", victory.PopsSpriteAnimation.CurrentName);
 
         victory.SendMessage("RestartLevelConfirmation");

@@ -41,6 +41,7 @@ public class MapTests : WorldTest
             LevelScore entry = ScriptableObject.CreateInstance<LevelScore>();
             entry.LevelID = l;
             entry.TwoStarsScore = 100;
+            entry.ThreeStarsScore = 200;
             return entry;
         }).ToArray();
         levelScores.gameObject.SetActive(true);

@@ -59,6 +59,7 @@ public class ScoreTests : WorldTest
     {
         LevelScoreController scores = Controller(Entry(LevelName.Fall_1_1));
         Assert.Equal(NumberStars.Three, scores.GetNumberStars(LevelName.Fall_1_1, 0, true));
+        Assert.Equal(NumberStars.Three, scores.GetNumberStars(LevelName.Fall_1_1, 200));
         Assert.Equal(NumberStars.Two, scores.GetNumberStars(LevelName.Fall_1_1, 100));
         Assert.Equal(NumberStars.One, scores.GetNumberStars(LevelName.Fall_1_1, 1));
         Assert.Equal(NumberStars.Zero, scores.GetNumberStars(LevelName.Fall_1_1, 0));
