@@ -24,7 +24,7 @@ public class CNLoginController : MonoBehaviour {
 
         if(feedback)
         {
-            feedback.PF("play_as_guest");
+            feedback.PF("login");
         }
 
         Login();
@@ -36,7 +36,7 @@ public class CNLoginController : MonoBehaviour {
 
         if (feedback)
         {
-            feedback.PF("login");
+            feedback.PF("play_as_guest");
         }
 
         CNGameTracking.Track("START");
@@ -47,6 +47,8 @@ public class CNLoginController : MonoBehaviour {
     {
         // The profile result is routed to Logged. The login window opens through a call to the
         // host web page.
+        // A second press replaces the handler rather than adding another.
+        CNProfileLoader.Instance.OnProfileLoaded -= Logged;
         CNProfileLoader.Instance.OnProfileLoaded += Logged;
 
         Application.ExternalCall("AchievementModule.onOpenWindow", "login");

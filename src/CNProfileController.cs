@@ -154,14 +154,16 @@ public class CNProfileController : MonoBehaviour {
 	}
 
 	private IEnumerator SaveProfileRoutine(string p_url, byte[] p_postData, Hashtable p_headers) {
-		m_con = new WWW(p_url, p_postData, p_headers);
-		yield return m_con;
+		WWW con = m_con = new WWW(p_url, p_postData, p_headers);
+		yield return con;
+		// A connection dropped after too many failed saves leaves the field to the save after it.
+		if (m_con != con) yield break;
 
 		if (m_con != null) {
 			if (string.IsNullOrEmpty (m_con.error)) {
 				string response = m_con.text;
-				JsonData data = JsonMapper.ToObject(response);
 				try {
+					JsonData data = JsonMapper.ToObject(response);
 					if ((data != null) && (data["version"] != null)) {
 						Debug.Log ("SaveProfileRoutine Response: " + response);
 						CNProfileLoader.ProfileVersion = (int)data["version"];
@@ -344,7 +346,7 @@ public class CNProfileController : MonoBehaviour {
 
 	private string ParseJSResult( string p_data ) {
 		if (!string.IsNullOrEmpty (p_data)) {
-			string[] tokens = p_data.Split ('=');
+			string[] tokens = p_data.Split (new char[] { '=' }, 2);
 			if (tokens.Length > 1) {
 				return tokens [1];
 			}

@@ -146,6 +146,9 @@ public class CNProfileLoader : MonoBehaviour {
 		} else {
 			Debug.LogError ("User is not logged in.");
 		}
+		if (con != null) {
+			con.Dispose ();
+		}
 		ProfileLoaded (profileLoaded);
 	}
 

@@ -167,7 +167,7 @@ public class GameProfile : ScriptableObject
 		CompletedAllMissions = new bool[System.Enum.GetValues(typeof(LevelName)).Length];
 		for(int i = 0; i < Scores.Length; i++)
 		{
-			if(LevelScoreController.Instance.GetNumberStars((LevelName)i, Scores[i], true) == NumberStars.Three)
+			if(LevelScoreController.Instance.GetNumberStars((LevelName)i, Scores[i], false) == NumberStars.Three)
 				CompletedAllMissions[i] = true;
 		}
 
@@ -185,12 +185,6 @@ public class GameProfile : ScriptableObject
 		DebugLog ("[UPDATE TO] " + p);
 
 		ProfileVersion = p.ProfileVersion;
-		// Profiles older than LatestProfileVersion get CompletedAllMissions rebuilt instead of
-		// copied.
-		if(p.ProfileVersion < LatestProfileVersion)
-			UpgradeToVersion1_1();
-		else
-			Array.Copy(p.CompletedAllMissions, this.CompletedAllMissions, p.CompletedAllMissions.Length);
 
 		CopyTime = Time.time;
 		name = "profile@" + CopyTime;
@@ -202,6 +196,12 @@ public class GameProfile : ScriptableObject
 		VoiceOvers = p.VoiceOvers;
 		
 		Array.Copy(p.Scores, this.Scores, p.Scores.Length);
+		// Profiles older than LatestProfileVersion get CompletedAllMissions rebuilt from the
+		// scores just copied instead of copied.
+		if(p.ProfileVersion < LatestProfileVersion)
+			UpgradeToVersion1_1();
+		else
+			Array.Copy(p.CompletedAllMissions, this.CompletedAllMissions, p.CompletedAllMissions.Length);
 		Array.Copy(p.MinionsKilled, MinionsKilled, p.MinionsKilled.Length);
 		Array.Copy(p.LevelDuration, this.LevelDuration, p.LevelDuration.Length);
 

@@ -85,8 +85,9 @@ public class GameProfileController : MonoBehaviour
 				Debug.Log("GameProfileController.Data is null. Could not autosave.");
 				return;
 			}
+			// The seconds since the last autosave add to the loaded total.
+			Data.PlayTime += m_timer;
 			m_timer = 0;
-			Data.PlayTime += Time.time - Data.PlayTime;
 			SaveProfile();
 		}
 

@@ -101,14 +101,14 @@ public class PauseScreen : MonoBehaviour
         {
             MusicButton.Play(true);
             MusicButtonSprite.spriteName = "switch_btn_off";
-            MusicStatusLabel.text = "settings_off";
+            MusicStatusLabel.text = Localization.Localize("settings_off").ToUpper();
         }
 
         if(m_playingSfx == false)
         {
             SfxButton.Play(true);
             SfxButtonSprite.spriteName = "switch_btn_off";
-            SfxStatusLabel.text = "settings_off";
+            SfxStatusLabel.text = Localization.Localize("settings_off").ToUpper();
         }
     }
 

@@ -28,7 +28,7 @@ public class PopupManager : MonoBehaviour {
 		HELP
 	}
 	
-	public PopupConfig[] PopupConfigs;
+	public PopupConfig[] PopupConfigs = new PopupConfig[0];
 	
 	private static PopupManager m_Instance;
 	
@@ -150,7 +150,7 @@ public class PopupManager : MonoBehaviour {
 	{
 		ShowPopup(popupInfo.Type, p_isBackgroundVisible);
 		
-		PopupControl popup = _currentPopup.GetComponent<PopupControl>();
+		PopupControl popup = _currentPopup != null ? _currentPopup.GetComponent<PopupControl>() : null;
 		
 		if(popup)
 		{

@@ -33,13 +33,13 @@ public class PopupSettings : MonoBehaviour
 		{
 			SFXAnimation.Play(!_soundEffects);
 			SFXButton.spriteName = "switch_btn_off";
-			SFXState.text = "settings_off";
+			SFXState.text = Localization.Localize("settings_off").ToUpper();
 		}
 		if(!_music)
 		{
 			MusicAnimation.Play(!_music);
 			MusicButton.spriteName = "switch_btn_off";
-			MusicState.text = "settings_off";
+			MusicState.text = Localization.Localize("settings_off").ToUpper();
 		}
 		
 		m_languageList = Localization.instance.GetSupportedLanguages();

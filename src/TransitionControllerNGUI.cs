@@ -98,6 +98,8 @@ public class TransitionControllerNGUI : MonoBehaviour {
 	{
 		if(instance)
 		{
+			// A fade still running would step the shared alpha too.
+			instance.StopAllCoroutines();
 			instance.StartCoroutine(instance.DoFade(FadeType.FadeIn));
 		}
 	}
@@ -105,6 +107,7 @@ public class TransitionControllerNGUI : MonoBehaviour {
 	public static void FadeOut()
 	{
 		// Requires instance to be set.
+		instance.StopAllCoroutines();
 		instance.StartCoroutine(instance.DoFade(FadeType.FadeOut));
 		
 	}

@@ -184,6 +184,14 @@ public class MenuTests : WorldTest
         scene.Manager.ShowPopup(PopupManager.PopupType.VICTORY);
         Assert.Same(before, scene.Manager.CurrentPopup);
         Assert.Contains("Warning: PopupType VICTORY could not be found!", Host.Log);
+
+        // A manager made on demand has no configs: it only warns.
+        Object.Destroy(scene.Manager.gameObject);
+        Host.Frame();
+        PopupManager.Instance.ShowPopup(new PopupInfo { Type = PopupManager.PopupType.HELP });
+        Host.Frame();
+        Assert.Contains("Warning: PopupType HELP could not be found!", Host.Log);
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
     }
 }
 

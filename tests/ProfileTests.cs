@@ -87,13 +87,15 @@ public class ProfileTests : WorldTest
     [Fact]
     public void AutosaveRunsEveryAutosaveTimeSeconds()
     {
-        GameProfileController controller = StartController(NewProfile());
+        GameProfile profile = NewProfile();
+        profile.PlayTime = 1000;
+        GameProfileController controller = StartController(profile);
         controller.AutosaveTime = 2;
         Host.Run(1.5f, 0.1f);
         Assert.False(PlayerPrefs.HasKey(GameProfileController.KEY));
         Host.Run(1f, 0.1f);
         Assert.True(PlayerPrefs.HasKey(GameProfileController.KEY));
-        Assert.True(controller.Data.PlayTime > 2);
+        Assert.InRange(controller.Data.PlayTime, 1002, 1003);
     }
 
     [Fact]
@@ -154,17 +156,25 @@ public class ProfileTests : WorldTest
     {
         LevelScore entry = ScriptableObject.CreateInstance<LevelScore>();
         entry.LevelID = LevelName.Fall_1_2;
+        entry.ThreeStarsScore = 100;
+        LevelScore low = ScriptableObject.CreateInstance<LevelScore>();
+        low.ThreeStarsScore = 100;
+        low.LevelID = LevelName.Fall_1_1;
         var scores = MakeInactive<LevelScoreController>();
-        scores.StarScores = new[] { entry };
+        scores.StarScores = new[] { entry, low };
         scores.gameObject.SetActive(true);
 
+        // Its loaded scores, not this asset's, decide: three stars, or not.
         GameProfile old = NewProfile();
         old.ProfileVersion = 1.0;
+        old.Scores[(int)LevelName.Fall_1_2] = 150;
         old.CompletedAllMissions[(int)LevelName.Fall_1_3] = true;
 
         GameProfile profile = NewProfile();
+        profile.Scores[(int)LevelName.Fall_1_1] = 150;
         profile.UpdateProfile(old);
         Assert.True(profile.CompletedAllMissions[(int)LevelName.Fall_1_2]);
+        Assert.False(profile.CompletedAllMissions[(int)LevelName.Fall_1_1]);
         Assert.False(profile.CompletedAllMissions[(int)LevelName.Fall_1_3]);
         Assert.Equal(1.1, profile.ProfileVersion);
     }

@@ -156,6 +156,11 @@ public class StartupTests : WorldTest
         login.TitleScene = "title_screen";
         login.LoginButton();
         Assert.Contains("AchievementModule.onOpenWindow(login)", page.Calls);
+        // A second press does not add a second answer.
+        login.LoginButton();
+        int resets = Host.Log.FindAll(l => l == "Log: Not Logged Reset").Count;
+        CNProfileLoader.Instance.SendMessage("ProfileLoaded", false);
+        Assert.Equal(resets + 1, Host.Log.FindAll(l => l == "Log: Not Logged Reset").Count);
         login.PlayAsGuestButton();
         Host.Frame();
         Assert.Equal("title_screen", Application.loadedLevelName);

@@ -124,6 +124,7 @@ public class TitleTests : WorldTest
     [Fact]
     public void SettingsStartShowsTheSavedOffStates()
     {
+        Languages();
         GameProfileController profile = Profile();
         profile.Data.Music = false;
         Popups scene = PopupScene(SettingsPrefab());
@@ -131,7 +132,7 @@ public class TitleTests : WorldTest
         Host.Frame();
         PopupSettings settings = scene.Manager.CurrentPopup.GetComponent<PopupSettings>();
         Assert.Equal("switch_btn_off", settings.MusicButton.spriteName);
-        Assert.Equal("settings_off", settings.MusicState.text);
+        Assert.Equal("OFF", settings.MusicState.text);
         Assert.Equal("", settings.SFXButton.spriteName);
     }
 

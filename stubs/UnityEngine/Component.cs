@@ -88,6 +88,7 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) { World.CancelInvoke(this, methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return World.StartCoroutine(this, routine); }
+        public void StopAllCoroutines() { World.StopCoroutines(this); }
 
         public Coroutine StartCoroutine(string methodName)
         {
