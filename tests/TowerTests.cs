@@ -155,6 +155,7 @@ public class TowerTests : WorldTest
         button.OnRangedTowerButton();
         Assert.Same(built, button.Target);
         Assert.True(button.RangedTowerCooldown.fillAmount > 0);
+        Assert.Equal(0, button.LaserTowerCooldown.fillAmount);
         button.OnAreaTowerButton();
         Assert.NotSame(built, button.Target);
     }
