@@ -11,8 +11,9 @@ namespace Facebook
 
 public class FBResult
 {
-    public FBResult(string text) { Text = text; }
+    public FBResult(string text, string error = null) { Text = text; Error = error; }
     public string Text { get; private set; }
+    public string Error { get; private set; }
 }
 
 public sealed class FB : UnityEngine.ScriptableObject

@@ -80,9 +80,9 @@ namespace Branevia.Social.Facebook
 		}
 		
 		private void OnFacebookPublishInstall(FBResult fbResult) {
-			// An empty response counts as success, like "true". Any other text leaves the flag
-			// unset, so the install is published again on the next launch.
-			if (string.IsNullOrEmpty(fbResult.Text) || "true".Equals(fbResult.Text)) {
+			// Without an error, an empty response counts as success, like "true". An error or any
+			// other text leaves the flag unset, so the install is published again on the next launch.
+			if (string.IsNullOrEmpty(fbResult.Error) && (string.IsNullOrEmpty(fbResult.Text) || "true".Equals(fbResult.Text))) {
 				Debug.Log("FacebookInstallTracker::OnFacebookPublishInstall(fbResult=" + fbResult + ") >>> Tracked facebook install. Response: " + fbResult.Text + ". Storing data in player prefs.");
 				PlayerPrefs.SetInt(FACEBOOK_INSTALL_TRACK_KEY, 1);
 				// Written to disk at once, so the flag survives if the app is killed.
