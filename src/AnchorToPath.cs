@@ -116,9 +116,12 @@ public class AnchorToPath : MonoBehaviour
         // Positions past the end of the final section stay at its end point.
         currentPosition = Mathf.Min(currentPosition, section.Length);
 
-        m_inHiddenPath = section.IsHiddenPath;
-
         m_currentTransform.position = section.GetAtPosition(currentPosition);
+
+        // Going into or out of a hidden path, the object passes through the nearest hole.
+        if (section.IsHiddenPath != m_inHiddenPath)
+            HiddenPathAnimationController.ActivateHoleNear(m_currentTransform.position);
+        m_inHiddenPath = section.IsHiddenPath;
     }
 
     //

@@ -48,7 +48,6 @@ public class Character : MonoBehaviour
     private AttackData m_currentAttackData;
     private int m_currentLevel;
     private bool m_canUpdate = true;
-    private bool m_inHiddenPath;
 
     public CharacterName SelfCharacterName
     {
@@ -209,14 +208,6 @@ public class Character : MonoBehaviour
 
     public virtual void Update()
     {
-        // Going into or out of a hidden path, the character passes through the nearest hole.
-        bool l_inHiddenPath = IsInHiddenPath;
-        if (l_inHiddenPath != m_inHiddenPath)
-        {
-            m_inHiddenPath = l_inHiddenPath;
-            HiddenPathAnimationController.ActivateHoleNear(transform.position);
-        }
-
         if (!m_canUpdate || _fsm == null)
         {
             return;
