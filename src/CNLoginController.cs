@@ -24,7 +24,7 @@ public class CNLoginController : MonoBehaviour {
 
         if(feedback)
         {
-            feedback.PF("login");
+            feedback.Play("login");
         }
 
         Login();
@@ -36,7 +36,7 @@ public class CNLoginController : MonoBehaviour {
 
         if (feedback)
         {
-            feedback.PF("play_as_guest");
+            feedback.Play("play_as_guest");
         }
 
         CNGameTracking.Track("START");

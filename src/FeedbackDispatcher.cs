@@ -17,11 +17,6 @@ public class FeedbackDispatcher : MonoBehaviour
 
     public List<Feedback> Feedbacks = new List<Feedback>();
 
-    public void PF(string p_feedbackName)
-    {
-        Play(p_feedbackName);
-    }
-
     public void Play(string p_feedbackName)
     {
         Feedback feedback = Feedbacks.Find(f => f.Name == p_feedbackName);

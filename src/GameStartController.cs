@@ -166,7 +166,7 @@ public class GameStartController : MonoBehaviour
 
     private void PlayCarBackgroundNoise()
     {
-        GameController.Instance.HeroBase.Feedback.PF(HeroBaseBackgroundSoundName);
+        GameController.Instance.HeroBase.Feedback.Play(HeroBaseBackgroundSoundName);
     }
 
     private void SetHeroBase(bool p_active)

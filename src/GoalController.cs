@@ -1027,11 +1027,11 @@ public class GoalController : MonoBehaviour
 		{
 			// Completed goals play the completion feedback, all other updates play the update
 			// feedback.
-			m_goalUpdateFeedbacks.PF("goal_complete_show");
+			m_goalUpdateFeedbacks.Play("goal_complete_show");
 		}
 		else
 		{
-			m_goalUpdateFeedbacks.PF("goal_update_show");
+			m_goalUpdateFeedbacks.Play("goal_update_show");
 		}
 
 		isDisplaying = true;

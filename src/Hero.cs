@@ -127,14 +127,14 @@ public class Hero : Character
             //Do this before changing the actual target.
             if (m_targetCharacter != null && m_targetCharacter.Feedback != null)
             {
-                m_targetCharacter.Feedback.PF("target_default");
+                m_targetCharacter.Feedback.Play("target_default");
             }
 
             m_targetCharacter = value;
 
             if (m_targetCharacter != null && m_targetCharacter.Feedback != null)
             {
-                m_targetCharacter.Feedback.PF("target_selection");
+                m_targetCharacter.Feedback.Play("target_selection");
             }
         }
     }
@@ -326,7 +326,7 @@ public class Hero : Character
         if (l_character != m_targetCharacter)
         {
             TargetCharacter = l_character;
-            l_tower.Feedback.PF("tower_selected");
+            l_tower.Feedback.Play("tower_selected");
 
             // Range is compared against centre-to-centre distance.
             if (_fsm.CurrentState != _stateAttack || Vector3.Distance(l_character.transform.position, transform.position) > CurrentStats.Range)
@@ -439,7 +439,7 @@ public class Hero : Character
 
             if (l_enemy.Feedback != null)
             {
-                l_enemy.Feedback.PF("base_selected");
+                l_enemy.Feedback.Play("base_selected");
             }
 
             if (_fsm.CurrentState != _stateAttack || Vector3.Distance(l_character.transform.position, transform.position) > CurrentStats.Range)
@@ -785,7 +785,7 @@ public class Hero : Character
 
         if (Feedback != null)
         {
-            Feedback.PF("teleport_start");
+            Feedback.Play("teleport_start");
         }
 
         // Stages scale with ReturnToBaseDuration, e.g. 5 s: move at 2 s, particles at 4 s,
@@ -810,7 +810,7 @@ public class Hero : Character
     {
 		if (Feedback != null)
 		{
-            Feedback.PF("teleport_end");
+            Feedback.Play("teleport_end");
 		}
     }
 
@@ -847,7 +847,7 @@ public class Hero : Character
     {
         if (Feedback != null)
         {
-            Feedback.PF("swap_audio");
+            Feedback.Play("swap_audio");
         }
     }
 
@@ -901,7 +901,7 @@ public class Hero : Character
 
         if (l_dispatcher != null)
         {
-            l_dispatcher.PF("level_up");
+            l_dispatcher.Play("level_up");
         }
     }
 

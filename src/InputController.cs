@@ -494,7 +494,7 @@ public class InputController : MonoBehaviour {
             // The move marker is placed 0.1 units above the tapped point.
             InputPivot.position = p_position + Vector3.up * 0.1f;
             // Feedback and the TapToMove event only happen when a move listener exists.
-            m_feedbackDispatcher.PF("click");
+            m_feedbackDispatcher.Play("click");
             this.ActionMove(p_position);
             GameEventController.FireEvent(GameEventType.TapToMove);
         }
