@@ -313,9 +313,7 @@ public class Hero : Character
             return;
         }
 
-        Character l_character = l_tower as Character;
-
-        if (!IsValidTarget(l_character, false))
+        if (!IsValidTarget(l_tower, false))
         {
             return;
         }
@@ -323,13 +321,13 @@ public class Hero : Character
         // A new target is highlighted, and the hero moves toward it unless it is already attacking
         // within range. Clicking the current target again only moves the hero if it is not
         // attacking.
-        if (l_character != m_targetCharacter)
+        if (l_tower != m_targetCharacter)
         {
-            TargetCharacter = l_character;
+            TargetCharacter = l_tower;
             l_tower.Feedback.Play("tower_selected");
 
             // Range is compared against centre-to-centre distance.
-            if (_fsm.CurrentState != _stateAttack || Vector3.Distance(l_character.transform.position, transform.position) > CurrentStats.Range)
+            if (_fsm.CurrentState != _stateAttack || Vector3.Distance(l_tower.transform.position, transform.position) > CurrentStats.Range)
             {
                 HandleAttackMove(m_targetCharacter.transform.position);
             }
@@ -364,18 +362,16 @@ public class Hero : Character
             return;
         }
 
-        Character l_character = l_enemy as Character;
-
-        if(!IsValidTarget(l_character, false))
+        if(!IsValidTarget(l_enemy, false))
         {
             return;
         }
 
-        if (l_character != m_targetCharacter)
+        if (l_enemy != m_targetCharacter)
         {
-            TargetCharacter = l_character;
+            TargetCharacter = l_enemy;
 
-            if(_fsm.CurrentState != _stateAttack || Vector3.Distance(l_character.transform.position, transform.position) > CurrentStats.Range)
+            if(_fsm.CurrentState != _stateAttack || Vector3.Distance(l_enemy.transform.position, transform.position) > CurrentStats.Range)
             {
                 HandleAttackMove(m_targetCharacter.transform.position);
             }
@@ -419,30 +415,28 @@ public class Hero : Character
             return;
         }
 
-        Character l_character = l_enemy as Character;
-
-        if (!IsValidTarget(l_character, false))
+        if (!IsValidTarget(l_enemy, false))
         {
             return;
         }
 
         //Actual click on the wall - Move to the adjacent
-        if(GameController.Instance.WallIsUp && l_character.SelfCharacterName == CharacterName.BaseEnemy)
+        if(GameController.Instance.WallIsUp && l_enemy.SelfCharacterName == CharacterName.BaseEnemy)
         {
-            HandleMove(l_character.transform.position);
+            HandleMove(l_enemy.transform.position);
             return;
         }
 
-        if (l_character != m_targetCharacter)
+        if (l_enemy != m_targetCharacter)
         {
-            TargetCharacter = l_character;
+            TargetCharacter = l_enemy;
 
             if (l_enemy.Feedback != null)
             {
                 l_enemy.Feedback.Play("base_selected");
             }
 
-            if (_fsm.CurrentState != _stateAttack || Vector3.Distance(l_character.transform.position, transform.position) > CurrentStats.Range)
+            if (_fsm.CurrentState != _stateAttack || Vector3.Distance(l_enemy.transform.position, transform.position) > CurrentStats.Range)
             {
                 HandleAttackMove(m_targetCharacter.transform.position);
             }
@@ -951,15 +945,12 @@ public class Hero : Character
         {
             float l_currentLevelXpRequired = GetRequiredXpByLevel(CurrentLevel - 1);
             float l_deltaXpLevelUp = GetRequiredXpByLevel(CurrentLevel);
-            float percentTemp = ((float)CurrentStats.Xp - l_currentLevelXpRequired) / (l_deltaXpLevelUp - l_currentLevelXpRequired);
-
-            percent = Mathf.Min(percentTemp, 1.0f);
+            percent = Mathf.Min((CurrentStats.Xp - l_currentLevelXpRequired) / (l_deltaXpLevelUp - l_currentLevelXpRequired), 1.0f);
         }
         else if (CurrentLevel <= 0)
         {
             float l_deltaXpLevelUp = GetRequiredXpByLevel(CurrentLevel);
-            float percentTemp = ((float)CurrentStats.Xp) / (l_deltaXpLevelUp);
-            percent = Mathf.Min(percentTemp, 1.0f);
+            percent = Mathf.Min(CurrentStats.Xp / l_deltaXpLevelUp, 1.0f);
         }
 
         return percent;
@@ -981,7 +972,7 @@ public class Hero : Character
             return;
         }
 
-        GameEventType l_eventType = (GameEventType)(int)p_params[0];
+        GameEventType l_eventType = (GameEventType)p_params[0];
         Character l_character = p_params[1] as Character;
 
         if (l_character == null || !l_character.IsEnemy)

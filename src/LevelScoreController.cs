@@ -87,7 +87,7 @@ public class LevelScoreController : MonoBehaviour {
 
         if (p_params.Length != 2) return;
         
-        GameEventType type          = (GameEventType)(int)p_params[0];
+        GameEventType type          = (GameEventType)p_params[0];
         var character               = (p_params[1] as Character);
 
         if (character == null) return;
