@@ -323,7 +323,6 @@ public class AnchorToPath : MonoBehaviour
         randomChoiceIndex--;
         float left = 0;
         float right = currentSection.Length;
-        Vector3 best = Vector3.zero;
         // Samples the section at 0%, 1%, … 99% of its length.
         for (int j = 0; j < STEPS; j++)
         {
@@ -333,7 +332,6 @@ public class AnchorToPath : MonoBehaviour
             {
                 minDistance = Vector3.Distance(currentPos, p_position);
                 bestLeft = currentValue;
-                best = currentPos;
             }
         }
         PathPosition = currentDistanceToSection + bestLeft;

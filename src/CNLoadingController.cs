@@ -36,7 +36,7 @@ public class CNLoadingController : MonoBehaviour
         }
         else
         {
-            AsyncOperation op = Application.LoadLevelAsync(TitleScene);
+            Application.LoadLevelAsync(TitleScene);
         }
     }
 }

@@ -340,9 +340,7 @@ public class GameStartController : MonoBehaviour
 
         // Only the last description's close button starts the countdown. With 3 entries, indexes 0
         // and 1 chain to CheckNextPopup and index 2 goes to CloseDescriptionPopup.
-        var _popupFunction = _currentPopup < PopupDescriptions.Length - 1 ? "CheckNextPopup" : "CloseDescriptionPopup";
-
-        _info.ButtonCloseFunctionToInvoke = _popupFunction;
+        _info.ButtonCloseFunctionToInvoke = _currentPopup < PopupDescriptions.Length - 1 ? "CheckNextPopup" : "CloseDescriptionPopup";
         PopupManager.Instance.ShowPopup(_info);
         PopupDescription _descriptionPopup = PopupManager.Instance.CurrentPopup.GetComponent<PopupDescription>();
         _descriptionPopup.Show(PopupDescriptions[_currentPopup], _currentPopup < PopupDescriptions.Length - 1) ;

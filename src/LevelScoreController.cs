@@ -215,7 +215,6 @@ public class LevelScoreController : MonoBehaviour {
         // Star Requisites
         int twoStarsScore       = levelScore.TwoStarsScore;
         int threeStarsScore     = levelScore.ThreeStarsScore;
-        int tableIndex          = LevelNamesExtensions.GetLevelNameIndex(p_levelId);
        
         // Completed missions give three stars whatever the score.
         if (p_completedMissions) {

@@ -142,23 +142,20 @@ public class VictoryScreen : MonoBehaviour {
 		string s = GoalController.Instance.GetMainGoalProgression().ToUpper();
 		
 		string[] digits = s.Split('/');
-		string texto2 = string.Format("0/{0}",digits[1]);
 		
-		MainGoalProgression.text = texto2;
+		MainGoalProgression.text = string.Format("0/{0}",digits[1]);
 		
 		s = GoalController.Instance.GetSubGoalAProgression().ToUpper();
 		
 		digits = s.Split('/');
-		texto2 = string.Format("0/{0}",digits[1]);
 		
-		SubGoalAProgression.text = texto2;
+		SubGoalAProgression.text = string.Format("0/{0}",digits[1]);
 		
 		s = GoalController.Instance.GetSubGoalBProgression().ToUpper();
 		
 		digits = s.Split('/');
-		texto2 = string.Format("0/{0}",digits[1]);
 		
-		SubGoalBProgression.text = texto2;
+		SubGoalBProgression.text = string.Format("0/{0}",digits[1]);
 		
 		// The replay button is hidden only on the level named by EndLevelMobileVersion.
 		if(Application.loadedLevelName.Equals(EndLevelMobileVersion))
@@ -501,9 +498,8 @@ public class VictoryScreen : MonoBehaviour {
 				
 				if(PopsSpriteAnimation != null)
 				{
-					float clipDuration = m_popsAnimationLength;
 					// Pops returns to the idle clip after one magic clip has played.
-					Invoke("ReturnToPopsIdleAnimation",clipDuration);	
+					Invoke("ReturnToPopsIdleAnimation",m_popsAnimationLength);	
 				}
 			}
 		}

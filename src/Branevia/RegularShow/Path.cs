@@ -64,9 +64,7 @@ namespace Branevia.RegularShow
         /// </summary>
         public List<Node> GetNodes()
         {
-            List<Node> result = new List<Node>();
-            Section current = StartSection;
-            result = GetSectionNodes(current);
+            List<Node> result = GetSectionNodes(StartSection);
             result = result.Distinct().ToList();
             return result;
         }
