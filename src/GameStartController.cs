@@ -272,15 +272,15 @@ public class GameStartController : MonoBehaviour
         _playedCarAnimation = true;
 
         // Popups wait for the full length of the intro clip.
-        float _time = _heroBaseAnimationController.GetAnimationLength(HeroBaseIntro);
+        float _introLength = _heroBaseAnimationController.GetAnimationLength(HeroBaseIntro);
 
         if (!String.IsNullOrEmpty(InitialPopupText))
         {
-            Invoke("ShowInitialPopup", _time);
+            Invoke("ShowInitialPopup", _introLength);
         }
         else
         {
-            Invoke("CheckPopupDescription", _time);
+            Invoke("CheckPopupDescription", _introLength);
         }
     }
 

@@ -760,11 +760,11 @@ public class Hero : Character
             l_sprite.enabled = false;
         }
 
-        RangeController[] l_positionController = GetComponentsInChildren<RangeController>(true);
+        RangeController[] l_rangeControllers = GetComponentsInChildren<RangeController>(true);
 
-        if (l_positionController.Length > 0)
+        if (l_rangeControllers.Length > 0)
         {
-            l_positionController[0].gameObject.SetActive(false);
+            l_rangeControllers[0].gameObject.SetActive(false);
         }
 
         LifeBar[] l_lifebar = GetComponentsInChildren<LifeBar>(true);
@@ -820,11 +820,11 @@ public class Hero : Character
             l_sprite.enabled = true;
         }
 
-        RangeController[] l_positionController = GetComponentsInChildren<RangeController>(true);
+        RangeController[] l_rangeControllers = GetComponentsInChildren<RangeController>(true);
 
-        if (l_positionController.Length > 0)
+        if (l_rangeControllers.Length > 0)
         {
-            l_positionController[0].gameObject.SetActive(true);
+            l_rangeControllers[0].gameObject.SetActive(true);
         }
 
         LifeBar[] l_lifebar = GetComponentsInChildren<LifeBar>(true);

@@ -68,8 +68,8 @@ public class InputController : MonoBehaviour {
     private float                       m_dragDuration;                 // How long the player has been holding one or more touches
     private Vector2                     m_touchOneStart;                // position of first touch
     private Vector2                     m_touchTwoStart;                // position of second touch
-    private int                         m_touchOneIndex;                // fingerId of first touch
-    private int                         m_touchTwoIndex;                // fingerId of second touch
+    private int                         m_touchOneFingerId;             // fingerId of first touch
+    private int                         m_touchTwoFingerId;             // fingerId of second touch
     private float                       m_initialPinchDistance;         // The distance between the two fingers, when they first pinched
     private float                       m_currentCameraFov = 25.0F;     // Current FOV of the camera
 
@@ -200,9 +200,9 @@ public class InputController : MonoBehaviour {
 
         if (m_groundPlane.Raycast(ray, out enter)) {
             Vector3 hitPoint            = ray.GetPoint(enter);
-            Vector3 currentTransform    = GameController.Instance.CameraController.transform.position;
+            Vector3 cameraPosition      = GameController.Instance.CameraController.transform.position;
             Vector3 offSetWorldPosition = m_coastingStartWorldPosition - hitPoint;
-            Vector3 newPosition         = (currentTransform + offSetWorldPosition);
+            Vector3 newPosition         = (cameraPosition + offSetWorldPosition);
             if (!GameController.Instance.CameraController.SetCameraPosition(newPosition, false)) {
                 StopCoasting();
                 return;                                                             // Case: New position is outside boundaries
@@ -302,11 +302,11 @@ public class InputController : MonoBehaviour {
 
             if (m_groundPlane.Raycast(ray, out enter)) {
                 Vector3 hitPoint = ray.GetPoint(enter);
-                Vector3 currentTransform = GameController.Instance.CameraController.transform.position;
+                Vector3 cameraPosition = GameController.Instance.CameraController.transform.position;
                 // Moving the camera by the anchor minus the current ground hit keeps the grabbed
                 // ground point under the finger.
                 Vector3 offSetWorldPosition = m_clickWorldStartPosition - hitPoint;
-                Vector3 newPosition = currentTransform + offSetWorldPosition;
+                Vector3 newPosition = cameraPosition + offSetWorldPosition;
                 // If the camera refuses the position, the anchor is re-taken at the current
                 // pointer. Later movement is then measured from here.
                 if (!GameController.Instance.CameraController.SetCameraPosition(newPosition, true)) {
@@ -351,8 +351,8 @@ public class InputController : MonoBehaviour {
         if (!m_isPinching) {
             m_isPinching = true;
 
-            m_touchOneIndex = Input.GetTouch(0).fingerId;
-            m_touchTwoIndex = Input.GetTouch(1).fingerId;
+            m_touchOneFingerId = Input.GetTouch(0).fingerId;
+            m_touchTwoFingerId = Input.GetTouch(1).fingerId;
             m_touchOneStart = Input.GetTouch(0).position;
             m_touchTwoStart = Input.GetTouch(1).position;
             m_currentCameraFov = GameController.Instance.CameraController.CurrentCamera.fieldOfView;
@@ -360,11 +360,11 @@ public class InputController : MonoBehaviour {
         }
 
         // The two fingers are looked up by fingerId, which is not an index into the touches.
-        float pinchDistance = Vector2.Distance(Array.Find(Input.touches, t => t.fingerId == m_touchOneIndex).position, Array.Find(Input.touches, t => t.fingerId == m_touchTwoIndex).position);
+        float pinchDistance = Vector2.Distance(Array.Find(Input.touches, t => t.fingerId == m_touchOneFingerId).position, Array.Find(Input.touches, t => t.fingerId == m_touchTwoFingerId).position);
         // Spreading the fingers from 200 px to 400 px gives 0.5, so an FOV of 25 becomes 12.5
         // (zoom in).
-        float velocity = m_initialPinchDistance / pinchDistance;    // is inverted because to acomplish the right feeding effect
-        float newCameraFov = m_currentCameraFov * velocity;
+        float zoomRatio = m_initialPinchDistance / pinchDistance;    // is inverted because to acomplish the right feeding effect
+        float newCameraFov = m_currentCameraFov * zoomRatio;
         GameController.Instance.CameraController.SetFOV(newCameraFov);
     }
     #endregion

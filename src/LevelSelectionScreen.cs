@@ -78,13 +78,13 @@ public class LevelSelectionScreen : MonoBehaviour
 			int score = GameProfileController.Instance.Data.Scores[i];
 			bool completedAll = GameProfileController.Instance.Data.CompletedAllMissions[i];
 
-			NumberStars sn = LevelScoreController.Instance.GetNumberStars(Levels[i].Level, score, completedAll);
+			NumberStars stars = LevelScoreController.Instance.GetNumberStars(Levels[i].Level, score, completedAll);
 
 			UISprite pin = Levels[i].Button.transform.FindChild("pin").GetComponent<UISprite>();
 			GameObject starRibbon = Levels[i].StarsRibbon;
 			GameObject button = Levels[i].Button;
 			
-			switch (sn)
+			switch (stars)
 			{
 				// Error is shown the same way as zero stars.
 				case NumberStars.Error:
@@ -122,7 +122,7 @@ public class LevelSelectionScreen : MonoBehaviour
 					starOne.SetActive(true);
 					// Star one always shows, star two shows for Two or Three, and star three shows
 					// only for Three.
-					if (sn == NumberStars.Two || sn == NumberStars.Three)
+					if (stars == NumberStars.Two || stars == NumberStars.Three)
 					{
 						starTwo.SetActive(true);
 					}
@@ -131,7 +131,7 @@ public class LevelSelectionScreen : MonoBehaviour
 						starTwo.SetActive(false);
 					}
 
-					if ( sn == NumberStars.Three)
+					if ( stars == NumberStars.Three)
 					{
 						starThree.SetActive(true);
 					}
@@ -238,17 +238,17 @@ public class LevelSelectionScreen : MonoBehaviour
 	{
 		if(GameProfileController.Instance != null)
 		{
-			bool[] currentPres = GameProfileController.Instance.Data.UnlockedHeroes;
+			bool[] unlockedHeroes = GameProfileController.Instance.Data.UnlockedHeroes;
 			if( HeroController.PrimaryHero == Character.CharacterName.Skips  || HeroController.SecondaryHero == Character.CharacterName.Skips)
 			{
-				if(!currentPres[GameProfile.HeroSkipsIndex]) 
+				if(!unlockedHeroes[GameProfile.HeroSkipsIndex]) 
 				{
 					return;
 				}
 			}
 			if( HeroController.PrimaryHero == Character.CharacterName.MuscleMan  || HeroController.SecondaryHero == Character.CharacterName.MuscleMan)
 			{
-				if(!currentPres[GameProfile.HeroMusclemanIndex]) return;
+				if(!unlockedHeroes[GameProfile.HeroMusclemanIndex]) return;
 			}
 		}
 		else

@@ -11,7 +11,7 @@ public class Node : MonoBehaviour
         }
     }
 
-    SphereCollider m_radius;
+    SphereCollider m_collider;
     /// <summary>
     /// Width is the collider's diameter. A SphereCollider is added if missing, and only its radius
     /// is used.
@@ -20,12 +20,12 @@ public class Node : MonoBehaviour
     {
         get
         {
-            if (m_radius == null)
-                m_radius = GetComponent<SphereCollider>();
-            if (m_radius == null)
-                m_radius = gameObject.AddComponent<SphereCollider>();
+            if (m_collider == null)
+                m_collider = GetComponent<SphereCollider>();
+            if (m_collider == null)
+                m_collider = gameObject.AddComponent<SphereCollider>();
 
-            return 2.0f * m_radius.radius;
+            return 2.0f * m_collider.radius;
         }
     }
 

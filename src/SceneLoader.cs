@@ -12,8 +12,8 @@ public class SceneLoader : MonoBehaviour {
 	{
 		if(Application.platform == RuntimePlatform.Android)
 		{
-			string main = GooglePlayDownloader.GetExpansionFilePath();
-			string mainPath = GooglePlayDownloader.GetMainOBBPath(main);
+			string expansionPath = GooglePlayDownloader.GetExpansionFilePath();
+			string mainPath = GooglePlayDownloader.GetMainOBBPath(expansionPath);
 			Debug.Log("mainPath=" + mainPath);
 			if (mainPath == null)
 			{

@@ -269,18 +269,18 @@ public class Section : MonoBehaviour
         int pointCount = Mathf.CeilToInt(1.0f + 1.0f / STEP) * 2;
         Vector3[] verts = new Vector3[pointCount];
         Vector2[] uvs = new Vector2[pointCount];
-        float left = 0.0f;
+        float percent = 0.0f;
         for (int i = 0; i < pointCount; i += 2)
         {
-            verts[i] = iTween.Interp(leftPoints, left) + offset;
-            verts[i + 1] = iTween.Interp(rightPoints, left) + offset;
+            verts[i] = iTween.Interp(leftPoints, percent) + offset;
+            verts[i + 1] = iTween.Interp(rightPoints, percent) + offset;
             verts[i] = transform.InverseTransformPoint(verts[i]);
             verts[i + 1] = transform.InverseTransformPoint(verts[i + 1]);
             // UVs come from local x/z, so the texture follows the plan view rather than the path.
             uvs[i] = new Vector2(verts[i].x, verts[i].z);
             uvs[i + 1] = new Vector2(verts[i + 1].x, verts[i + 1].z);
             
-            left += STEP;
+            percent += STEP;
         }
 
         // Generate triangles indices.

@@ -26,15 +26,15 @@ public class TowerBuildUIController : MonoBehaviour
 
         foreach (Tower target in TowersParent.GetComponentsInChildren<Tower>())
         {
-            BuildButtonUIController bbui = Instantiate(Button) as BuildButtonUIController;
-            bbui.transform.parent = transform;
+            BuildButtonUIController buildButton = Instantiate(Button) as BuildButtonUIController;
+            buildButton.transform.parent = transform;
             // Reparenting keeps world scale, so local scale is reset to stop this object's scale
             // from resizing the button.
-            bbui.transform.localScale = Vector3.one;
-            bbui.GameUICamera = GameUICamera;
-            bbui.Controller = Controller;
-            bbui.Minimap = Minimap;
-            bbui.Target = target;
+            buildButton.transform.localScale = Vector3.one;
+            buildButton.GameUICamera = GameUICamera;
+            buildButton.Controller = Controller;
+            buildButton.Minimap = Minimap;
+            buildButton.Target = target;
         }
     }
 }
