@@ -262,7 +262,7 @@ public class BuildButtonUIController : MonoBehaviour
 					// look.
 					if(!m_rangedTowerEnabled)
 					{
-						RangedTowerIcon.color = new Color(1,1,1,1.0f);
+						RangedTowerIcon.color = Color.white;
 						RangedTowerBtnBase.spriteName = "tower_button_01";
 
 						RangedTowerButton.GetComponent<UIButtonScale>().enabled = true;
@@ -274,7 +274,7 @@ public class BuildButtonUIController : MonoBehaviour
 					AreaTowerCooldown.fillAmount = Controller.GetAreaTowerCooldown();
 					if(!m_areaTowerEnabled)
 					{
-						AreaTowerIcon.color = new Color(1,1,1,1.0f);
+						AreaTowerIcon.color = Color.white;
 						AreaTowerBtnBase.spriteName = "tower_button_02";
 
 						AreaTowerButton.GetComponent<UIButtonScale>().enabled = true;
@@ -286,7 +286,7 @@ public class BuildButtonUIController : MonoBehaviour
 					IceTowerCooldown.fillAmount = Controller.GetIceTowerCooldown();
 					if(!m_iceTowerEnabled)
 					{
-						IceTowerIcon.color = new Color(1,1,1,1.0f);
+						IceTowerIcon.color = Color.white;
 						IceTowerBtnBase.spriteName = "tower_button_03";
 						
 						IceTowerButton.GetComponent<UIButtonScale>().enabled = true;
@@ -298,7 +298,7 @@ public class BuildButtonUIController : MonoBehaviour
                     LaserTowerCooldown.fillAmount = Controller.GetLaserTowerCooldown();
                     if (!m_laserTowerEnabled)
                     {
-                        LaserTowerIcon.color = new Color(1, 1, 1, 1.0f);
+                        LaserTowerIcon.color = Color.white;
                         LaserTowerBtnBase.spriteName = "tower_button_04";
 
                         LaserTowerButton.GetComponent<UIButtonScale>().enabled = true;

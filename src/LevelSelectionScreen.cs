@@ -61,7 +61,7 @@ public class LevelSelectionScreen : MonoBehaviour
 	{
 		Invoke("TriggerTutorial", 2.0f);
 
-		SeasonsList[((int)CurrentSeason == 0) ? 1 : 0].Outro.SendMessage("OnClick");
+		SeasonsList[(CurrentSeason == Seasons.Fall) ? 1 : 0].Outro.SendMessage("OnClick");
 		SeasonsList[(int)CurrentSeason].Intro.SendMessage("OnClick");
 		// Also starts the season particle and sets the arrow buttons for the starting season.
 		UpdateNavigation((int)CurrentSeason);
@@ -298,8 +298,8 @@ public class LevelSelectionScreen : MonoBehaviour
 		SeasonsList[p_season].SeasonParticle.Play(true);
 		CurrentSeason = SeasonsList[p_season].Season;
 
-		// One-time flag, set and saved the first time the profile has a score at index 3.
-		if (!GameProfileController.Instance.Data.AskedForReview && GameProfileController.Instance.Data.Scores[3] != 0)
+		// One-time flag, set and saved the first time the profile has a score for Fall_1_4.
+		if (!GameProfileController.Instance.Data.AskedForReview && GameProfileController.Instance.Data.Scores[(int)LevelName.Fall_1_4] != 0)
 		{
 			GameProfileController.Instance.Data.AskedForReview = true;
 			GameProfileController.Instance.SaveProfile();
@@ -313,7 +313,7 @@ public class LevelSelectionScreen : MonoBehaviour
 			m_nextSeason.isEnabled = false;
 		}
 		
-		if ((int)CurrentSeason == 0)
+		if (CurrentSeason == Seasons.Fall)
 		{
 			m_prevSeason.isEnabled = false;
 		}
