@@ -300,12 +300,12 @@ public class GoalController : MonoBehaviour
 				// wrapping at 60.
 				TimeSpan t = TimeSpan.FromSeconds(time.SecondsToFinish);
 
-				string answer = string.Format("{0:D2}:{1:D2}", 
-				                              t.Hours * 60 + t.Minutes, 
-				                              t.Seconds);
+				string formattedTime = string.Format("{0:D2}:{1:D2}", 
+				                                     t.Hours * 60 + t.Minutes, 
+				                                     t.Seconds);
 
 				text = Localization.Localize(mission.LocalizationID[0]);
-				text = String.Format(text, answer);
+				text = String.Format(text, formattedTime);
 				text += progress;
 			}
 
@@ -445,16 +445,16 @@ public class GoalController : MonoBehaviour
 	/// </summary>
 	public string GetProgression(VictoryCondition p_condition)
 	{
-		string tempString = string.Empty;
+		string progression = string.Empty;
 
 		if (p_condition == null)
-			return tempString;
+			return progression;
 		if (p_condition.GetType() == typeof(ConqueredTowers))
 		{
 			ConqueredTowers towers = p_condition as ConqueredTowers;
 			if (towers)
 			{
-				tempString = towers.TowersConquered + "/" + towers.TowersToConquer;
+				progression = towers.TowersConquered + "/" + towers.TowersToConquer;
 			}
 		}
 
@@ -463,7 +463,7 @@ public class GoalController : MonoBehaviour
 			LevelUpUntilLevel levelUp = p_condition as LevelUpUntilLevel;
 			if (levelUp)
 			{
-				tempString = levelUp.CharactersLeveled + "/" + levelUp.CharactersToLevelUp.Count;
+				progression = levelUp.CharactersLeveled + "/" + levelUp.CharactersToLevelUp.Count;
 			}
 		}
 
@@ -472,7 +472,7 @@ public class GoalController : MonoBehaviour
 			DestroyedMinions minions = p_condition as DestroyedMinions;
 			if (minions)
 			{
-				tempString = minions.MinionsKilled + "/" + minions.MinionsToDestroy;
+				progression = minions.MinionsKilled + "/" + minions.MinionsToDestroy;
 			}
 		}
 		if (p_condition.GetType() == typeof(BossKill))
@@ -481,11 +481,11 @@ public class GoalController : MonoBehaviour
 			// The exact type match above means this cast cannot produce null.
 			if (boss.Killed)
 			{
-				tempString = "1/1";
+				progression = "1/1";
 			}
 			else
 			{
-				tempString = "0/1";
+				progression = "0/1";
 			}
 		}
 
@@ -494,7 +494,7 @@ public class GoalController : MonoBehaviour
 			DestroyedMiniBases minibases = p_condition as DestroyedMiniBases;
 			if (minibases)
 			{
-				tempString = minibases.MinibasesDestroyed + "/" + minibases.MiniBasesToDestroy;
+				progression = minibases.MinibasesDestroyed + "/" + minibases.MiniBasesToDestroy;
 			}
 		}
 
@@ -503,10 +503,10 @@ public class GoalController : MonoBehaviour
 			LevelTimeFinish time = p_condition as LevelTimeFinish;
 			if (time)
 			{
-				tempString = "0/1";
+				progression = "0/1";
 				if (time.GoalCompleted)
 				{
-					tempString = "1/1";
+					progression = "1/1";
 				}
 			}
 
@@ -517,10 +517,10 @@ public class GoalController : MonoBehaviour
 			HeroNoDeaths death = p_condition as HeroNoDeaths;
 			if (death)
 			{		
-				tempString = "0/1";
+				progression = "0/1";
 				if (death.GoalCompleted)
 				{
-					tempString = "1/1";
+					progression = "1/1";
 				}
 				
 			}
@@ -532,10 +532,10 @@ public class GoalController : MonoBehaviour
 			if (returntoBase)
 			{	
 
-				tempString = "0/1";
+				progression = "0/1";
 				if (returntoBase.GoalCompleted)
 				{
-					tempString = "1/1";
+					progression = "1/1";
 				}
 
 			}
@@ -546,11 +546,11 @@ public class GoalController : MonoBehaviour
 			UseSpecialAttacks attack = p_condition as UseSpecialAttacks;
 			if (attack)
 			{
-				tempString = "0/1";
+				progression = "0/1";
 				
 				if (attack.GoalCompleted)
 				{
-					tempString = "1/1";
+					progression = "1/1";
 				}
 
 			}
@@ -561,11 +561,11 @@ public class GoalController : MonoBehaviour
 			RepairedTowers towers = p_condition as RepairedTowers;
 			if (towers)
 			{
-				tempString = towers.CurrentTowersRepaired + "/" + towers.TowersToRepair;
+				progression = towers.CurrentTowersRepaired + "/" + towers.TowersToRepair;
 			}
 		}
 
-		return tempString;
+		return progression;
 	}
 
 	/// <summary>
@@ -574,10 +574,10 @@ public class GoalController : MonoBehaviour
 	/// </summary>
 	public float GetProgressionPercentage(VictoryCondition p_condition)
 	{
-		float tempFloat = 0f;
+		float percentage = 0f;
 
 		if (p_condition == null)
-			return tempFloat;
+			return percentage;
 
 		if (p_condition.GetType() == typeof(ConqueredTowers))
 		{
@@ -586,7 +586,7 @@ public class GoalController : MonoBehaviour
 			{
 				// A target of zero with a positive count gives infinity, which the final clamp
 				// turns into 1.
-				tempFloat = ((float)towers.TowersConquered)/((float)towers.TowersToConquer);
+				percentage = ((float)towers.TowersConquered)/((float)towers.TowersToConquer);
 			}
 		}
 		
@@ -595,7 +595,7 @@ public class GoalController : MonoBehaviour
 			LevelUpUntilLevel levelUp = p_condition as LevelUpUntilLevel;
 			if (levelUp)
 			{
-				tempFloat = ((float)levelUp.CharactersLeveled)/((float)levelUp.CharactersToLevelUp.Count);
+				percentage = ((float)levelUp.CharactersLeveled)/((float)levelUp.CharactersToLevelUp.Count);
 			}
 		}
 		
@@ -604,7 +604,7 @@ public class GoalController : MonoBehaviour
 			DestroyedMinions minions = p_condition as DestroyedMinions;
 			if (minions)
 			{
-				tempFloat = ((float)minions.MinionsKilled)/((float)minions.MinionsToDestroy);
+				percentage = ((float)minions.MinionsKilled)/((float)minions.MinionsToDestroy);
 			}
 		}
 		if (p_condition.GetType() == typeof(BossKill))
@@ -612,11 +612,11 @@ public class GoalController : MonoBehaviour
 			BossKill boss = p_condition as BossKill;
 			if (boss.Killed)
 			{
-				tempFloat = 1f;
+				percentage = 1f;
 			}
 			else
 			{
-				tempFloat = 0f;
+				percentage = 0f;
 			}
 		}
 		
@@ -625,7 +625,7 @@ public class GoalController : MonoBehaviour
 			DestroyedMiniBases minibases = p_condition as DestroyedMiniBases;
 			if (minibases)
 			{
-				tempFloat = ((float)minibases.MinibasesDestroyed)/((float)minibases.MiniBasesToDestroy);
+				percentage = ((float)minibases.MinibasesDestroyed)/((float)minibases.MiniBasesToDestroy);
 			}
 		}
 		
@@ -634,10 +634,10 @@ public class GoalController : MonoBehaviour
 			LevelTimeFinish time = p_condition as LevelTimeFinish;
 			if (time)
 			{
-				tempFloat = 0f;
+				percentage = 0f;
 				if (time.GoalCompleted)
 				{
-					tempFloat = 1f;
+					percentage = 1f;
 				}
 			}
 			
@@ -648,10 +648,10 @@ public class GoalController : MonoBehaviour
 			HeroNoDeaths death = p_condition as HeroNoDeaths;
 			if (death)
 			{
-				tempFloat = 0f;
+				percentage = 0f;
 				if (death.GoalCompleted)
 				{
-					tempFloat = 1f;
+					percentage = 1f;
 				}
 				
 			}
@@ -663,10 +663,10 @@ public class GoalController : MonoBehaviour
 			if (returntoBase)
 			{	
 				
-				tempFloat = 0f;
+				percentage = 0f;
 				if (returntoBase.GoalCompleted)
 				{
-					tempFloat = 1f;
+					percentage = 1f;
 				}
 				
 			}
@@ -677,11 +677,11 @@ public class GoalController : MonoBehaviour
 			UseSpecialAttacks attack = p_condition as UseSpecialAttacks;
 			if (attack)
 			{
-				tempFloat = 0f;
+				percentage = 0f;
 				
 				if (attack.GoalCompleted)
 				{
-					tempFloat = 1f;
+					percentage = 1f;
 				}
 				
 			}
@@ -692,14 +692,14 @@ public class GoalController : MonoBehaviour
 			RepairedTowers towers = p_condition as RepairedTowers;
 			if (towers)
 			{
-				tempFloat = ((float)towers.CurrentTowersRepaired)/((float)towers.TowersToRepair);
+				percentage = ((float)towers.CurrentTowersRepaired)/((float)towers.TowersToRepair);
 			}
 		}
 		
 		// Overshoot is capped, e.g. 7 of 5 minions gives 1.4 and is clamped to 1.
-		tempFloat = Mathf.Clamp(tempFloat, 0, 1);
+		percentage = Mathf.Clamp(percentage, 0, 1);
 
-		return tempFloat;
+		return percentage;
 	}
 
 	/// <summary>
@@ -809,12 +809,12 @@ public class GoalController : MonoBehaviour
 			{
 				TimeSpan t = TimeSpan.FromSeconds(time.SecondsToFinish);
 				
-				string answer = string.Format("{0:D2}:{1:D2}", 
-				                               t.Hours * 60 + t.Minutes, 
-				                              			t.Seconds);
+				string formattedTime = string.Format("{0:D2}:{1:D2}", 
+				                                     t.Hours * 60 + t.Minutes, 
+				                                     t.Seconds);
 				
 				text = Localization.Localize(mission.LocalizationID[0]);
-				text = String.Format(text, answer);
+				text = String.Format(text, formattedTime);
 			}
 			
 		}
@@ -936,27 +936,27 @@ public class GoalController : MonoBehaviour
 	[ContextMenu("SubGoalA")]
 	public string GetSubGoalADescription()
 	{
-		string tempString = string.Empty;
+		string description = string.Empty;
 
 		if (SubGoals.Length > 0)
 		{
-			tempString = GetOnlyDescription(SubGoals[0]);
+			description = GetOnlyDescription(SubGoals[0]);
 		}
 
-		return tempString;
+		return description;
 	}
 
 	[ContextMenu("SubGoalB")]
 	public string GetSubGoalBDescription()
 	{
-		string tempString = string.Empty;
+		string description = string.Empty;
 		
 		if (SubGoals.Length > 1)
 		{
-			tempString = GetOnlyDescription(SubGoals[1]);
+			description = GetOnlyDescription(SubGoals[1]);
 		}
 		
-		return tempString;
+		return description;
 	}
 
 	public string GetMainGoalProgression()
@@ -966,26 +966,26 @@ public class GoalController : MonoBehaviour
 	[ContextMenu("SubGoalA Progression")]
 	public string GetSubGoalAProgression()
 	{
-		string tempString = string.Empty;
+		string progression = string.Empty;
 		
 		if (SubGoals.Length > 0)
 		{
-			tempString = GetProgression(SubGoals[0]);
+			progression = GetProgression(SubGoals[0]);
 		}
 		
-		return tempString;
+		return progression;
 	}
 	[ContextMenu("SubGoalB Progression")]
 	public string GetSubGoalBProgression()
 	{
-		string tempString = string.Empty;
+		string progression = string.Empty;
 		
 		if (SubGoals.Length > 1)
 		{
-			tempString = GetProgression(SubGoals[1]);
+			progression = GetProgression(SubGoals[1]);
 		}
 		
-		return tempString;
+		return progression;
 	}
 
 	/// <summary>
@@ -1087,25 +1087,25 @@ public class GoalController : MonoBehaviour
 	/// </summary>
 	private string GetHeroName (Character.CharacterName p_characterName)
 	{
-		string tempString = string.Empty;
+		string heroName = string.Empty;
 
 		switch (p_characterName)
 		{
 		case Character.CharacterName.Mordecai:
-			tempString = "Mordecai";
+			heroName = "Mordecai";
 			break;
 		case Character.CharacterName.Rigby:
-			tempString = "Rigby";
+			heroName = "Rigby";
 			break;
 		case Character.CharacterName.Skips:
-			tempString = "Skips";
+			heroName = "Skips";
 			break;
 		case Character.CharacterName.MuscleMan:
-			tempString = "Muscle man";
+			heroName = "Muscle man";
 			break;
 		}
 
-		return tempString;
+		return heroName;
 	}
 
 	/// <summary>
@@ -1114,14 +1114,14 @@ public class GoalController : MonoBehaviour
 	/// </summary>
 	public bool CompletedAllMissions ()
 	{
-		bool tempBool = MainGoal.GoalCompleted;
+		bool completed = MainGoal.GoalCompleted;
 
-		for (int i = 0; i < SubGoals.Length && tempBool; i++) 
+		for (int i = 0; i < SubGoals.Length && completed; i++) 
 		{
-			tempBool = tempBool && SubGoals[i].GoalCompleted;
+			completed = completed && SubGoals[i].GoalCompleted;
 		}
 
-		return tempBool;
+		return completed;
 	}
 	
 	/// <summary>
