@@ -139,21 +139,21 @@ public class VictoryScreen : MonoBehaviour {
 		// Progression strings are read as "done/total", and only the total is kept so the count
 		// starts from zero. For example, "3/5" is shown as "0/5". A string without '/' throws on
 		// digits[1].
-		string s = GoalController.Instance.GetMainGoalProgression().ToUpper();
+		string progression = GoalController.Instance.GetMainGoalProgression().ToUpper();
 		
-		string[] digits = s.Split('/');
+		string[] digits = progression.Split('/');
 		
 		MainGoalProgression.text = string.Format("0/{0}",digits[1]);
 		
-		s = GoalController.Instance.GetSubGoalAProgression().ToUpper();
+		progression = GoalController.Instance.GetSubGoalAProgression().ToUpper();
 		
-		digits = s.Split('/');
+		digits = progression.Split('/');
 		
 		SubGoalAProgression.text = string.Format("0/{0}",digits[1]);
 		
-		s = GoalController.Instance.GetSubGoalBProgression().ToUpper();
+		progression = GoalController.Instance.GetSubGoalBProgression().ToUpper();
 		
-		digits = s.Split('/');
+		digits = progression.Split('/');
 		
 		SubGoalBProgression.text = string.Format("0/{0}",digits[1]);
 		
@@ -246,13 +246,13 @@ public class VictoryScreen : MonoBehaviour {
 			// The three goals share the mission time equally, so 3 s gives 1 s each.
 			float missionDuration = m_animMissionDuration/3f;
 			
-			string s = string.Empty;
+			string progression = string.Empty;
 			string[] digits;
 			string texto;
 			if(m_countMissions == 0)
 			{
-				s = GoalController.Instance.GetMainGoalProgression().ToUpper();
-				digits = s.Split('/');
+				progression = GoalController.Instance.GetMainGoalProgression().ToUpper();
+				digits = progression.Split('/');
 				
 				float numerador;
 				// A count that is not a number parses as 0, and that goal then stays at zero.
@@ -281,9 +281,9 @@ public class VictoryScreen : MonoBehaviour {
 			}
 			if(m_countMissions == 1)
 			{
-				s = GoalController.Instance.GetSubGoalAProgression().ToUpper();
+				progression = GoalController.Instance.GetSubGoalAProgression().ToUpper();
 					
-				digits = s.Split('/');
+				digits = progression.Split('/');
 				
 				float numerador;
 				float.TryParse(digits[0], out numerador);
@@ -311,9 +311,9 @@ public class VictoryScreen : MonoBehaviour {
 			}
 			if(m_countMissions == 2)
 			{
-				s = GoalController.Instance.GetSubGoalBProgression().ToUpper();
+				progression = GoalController.Instance.GetSubGoalBProgression().ToUpper();
 				
-				digits = s.Split('/');
+				digits = progression.Split('/');
 				
 				float numerador;
 				float.TryParse(digits[0], out numerador);
