@@ -45,19 +45,19 @@ public class CreditsController : MonoBehaviour
 
         m_currentPosition = new Vector3(0.0f, m_currentY, -20.0f);
 
-        foreach (CompanyData companies in CompaniesList)
+        foreach (CompanyData company in CompaniesList)
         {
             CreditsCompanyName companyname = Instantiate(CompanyName) as CreditsCompanyName;
 	        companyname.transform.parent = transform;
 	        companyname.transform.localPosition = m_currentPosition;
-			companyname.SetText(companies.CompanyName);
+			companyname.SetText(company.CompanyName);
 
             // Each role block sits 240 below its company heading and takes 190 plus 75 per name. A
             // heading at -290 puts a three-name role at -530 and the next block at -945.
             m_currentY -= 240.0f;
 	        m_currentPosition.y =  m_currentY;
 
-            foreach (RoleData data in companies.Roles)
+            foreach (RoleData data in company.Roles)
             {
 		        CreditsItem creditsitem = Instantiate(CreditItem) as CreditsItem;
 		        creditsitem.transform.parent = transform;
