@@ -586,7 +586,7 @@ public class GoalController : MonoBehaviour
 			{
 				// A target of zero with a positive count gives infinity, which the final clamp
 				// turns into 1.
-				percentage = ((float)towers.TowersConquered)/((float)towers.TowersToConquer);
+				percentage = ((float)towers.TowersConquered)/towers.TowersToConquer;
 			}
 		}
 		
@@ -595,7 +595,7 @@ public class GoalController : MonoBehaviour
 			LevelUpUntilLevel levelUp = p_condition as LevelUpUntilLevel;
 			if (levelUp)
 			{
-				percentage = ((float)levelUp.CharactersLeveled)/((float)levelUp.CharactersToLevelUp.Count);
+				percentage = ((float)levelUp.CharactersLeveled)/levelUp.CharactersToLevelUp.Count;
 			}
 		}
 		
@@ -604,7 +604,7 @@ public class GoalController : MonoBehaviour
 			DestroyedMinions minions = p_condition as DestroyedMinions;
 			if (minions)
 			{
-				percentage = ((float)minions.MinionsKilled)/((float)minions.MinionsToDestroy);
+				percentage = ((float)minions.MinionsKilled)/minions.MinionsToDestroy;
 			}
 		}
 		if (p_condition.GetType() == typeof(BossKill))
@@ -625,7 +625,7 @@ public class GoalController : MonoBehaviour
 			DestroyedMiniBases minibases = p_condition as DestroyedMiniBases;
 			if (minibases)
 			{
-				percentage = ((float)minibases.MinibasesDestroyed)/((float)minibases.MiniBasesToDestroy);
+				percentage = ((float)minibases.MinibasesDestroyed)/minibases.MiniBasesToDestroy;
 			}
 		}
 		
@@ -692,7 +692,7 @@ public class GoalController : MonoBehaviour
 			RepairedTowers towers = p_condition as RepairedTowers;
 			if (towers)
 			{
-				percentage = ((float)towers.CurrentTowersRepaired)/((float)towers.TowersToRepair);
+				percentage = ((float)towers.CurrentTowersRepaired)/towers.TowersToRepair;
 			}
 		}
 		

@@ -132,7 +132,7 @@ public class Section : MonoBehaviour
             int start = (currentPiece == 0) ? 1 : 0;
             for (int i = start; i <= STEPS; i++)
             {
-                float percent = (currentPiece + ((float)i / (float)STEPS)) / (m_processedPath.Length - 1);
+                float percent = (currentPiece + ((float)i / STEPS)) / (m_processedPath.Length - 1);
                 Vector3 newPoint = iTween.Interp(m_processedPoints, percent);
                 currentLength += Vector3.Distance(lastPoint, newPoint);
                 lastPoint = newPoint;
