@@ -259,9 +259,7 @@ public class AnchorToPath : MonoBehaviour
         Node[] nodes = Path.GetNodes().ToArray();
         // Find nearest node.
         float shortestDistance = Mathf.Infinity;
-        float secondShortestDistance = Mathf.Infinity;
         int nodeIndex = 0;
-        int nodeSecondIndex = 0;
         Section nodeSection = null;
         for (int i = 0; i < nodes.Length; i++)
         {
@@ -271,11 +269,6 @@ public class AnchorToPath : MonoBehaviour
                 shortestDistance = currentDistance;
                 nodeIndex = i;
                 nodeSection = nodes[i].Owner;
-            }
-            if (currentDistance < secondShortestDistance && i != nodeIndex)
-            {
-                secondShortestDistance = currentDistance;
-                nodeSecondIndex = i;
             }
         }
         // Get path with random choices until the node's section is touched.
