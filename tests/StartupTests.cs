@@ -134,8 +134,9 @@ public class StartupTests : WorldTest
         Config("garbage");
         Page(Cookies);
         Loader();
-        RunUntil(() => false, 0.3f);
-        Assert.Contains(Host.Log, l => l.StartsWith("Exception: System.ArgumentOutOfRangeException"));
+        Predicate<string> thrown = l => l.StartsWith("Exception: System.ArgumentOutOfRangeException");
+        RunUntil(() => Host.Log.Exists(thrown));
+        Assert.Contains(Host.Log, thrown);
         Assert.Equal("", Application.loadedLevelName);
     }
 
