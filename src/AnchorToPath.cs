@@ -245,9 +245,9 @@ public class AnchorToPath : MonoBehaviour
     //
     public void GenerateRandomPathChoices()
     {
-        List<int> tempList = new List<int>();
-        PopulateWithRandomChoices(tempList);
-        PathChoices = tempList.ToArray();
+        List<int> choices = new List<int>();
+        PopulateWithRandomChoices(choices);
+        PathChoices = choices.ToArray();
     }
 
     /// <summary>
