@@ -156,8 +156,8 @@ public class CNProfileController : MonoBehaviour {
 	private IEnumerator SaveProfileRoutine(string p_url, byte[] p_postData, Hashtable p_headers) {
 		WWW con = m_con = new WWW(p_url, p_postData, p_headers);
 		yield return con;
-		// A connection dropped after too many failed saves leaves the field to the save after it.
-		if (m_con != con) yield break;
+		// Another save's connection, started after this one was dropped, is left to that save.
+		if (m_con != null && m_con != con) yield break;
 
 		if (m_con != null) {
 			if (string.IsNullOrEmpty (m_con.error)) {
