@@ -291,6 +291,14 @@ public class Hero : Character
         m_blockingInput = true;
     }
 
+    /// <summary>
+    /// The component on the given transform, or null when there is none (above the scene root).
+    /// </summary>
+    private static T ComponentOf<T>(Transform p_transform) where T : Component
+    {
+        return p_transform != null ? p_transform.GetComponent<T>() : null;
+    }
+
     public void HandleTowerSelection(Transform p_tower)
     {
         if (!m_isActive || _fsm.CurrentState == _stateDeath || p_tower == null || m_blockingInput)
@@ -300,8 +308,7 @@ public class Hero : Character
 
         // The clicked transform may be the tower itself or a child of it; the parent, if any, is
         // checked first.
-        Transform l_parent = p_tower.transform.parent;
-        Tower l_tower = ((l_parent != null ? l_parent.GetComponent<Tower>() : null) ?? p_tower.transform.GetComponent<Tower>());
+        Tower l_tower = (ComponentOf<Tower>(p_tower.transform.parent) ?? p_tower.transform.GetComponent<Tower>());
 
         if (l_tower == null)
         {
@@ -349,8 +356,7 @@ public class Hero : Character
             return;
         }
 
-        Transform l_parent = p_enemy.transform.parent;
-        Character l_enemy = ((l_parent != null ? l_parent.GetComponent<Character>() : null) ?? p_enemy.transform.GetComponent<Character>());
+        Character l_enemy = (ComponentOf<Character>(p_enemy.transform.parent) ?? p_enemy.transform.GetComponent<Character>());
 
         if (l_enemy == null)
         {
@@ -395,8 +401,7 @@ public class Hero : Character
         // The clicked collider may sit up to two levels below the base's Character component; the
         // outermost level that exists is tried first.
         Transform l_parent = p_base.transform.parent;
-        Transform l_grandparent = l_parent != null ? l_parent.parent : null;
-        Character l_enemy = ((l_grandparent != null ? l_grandparent.GetComponent<Character>() : null) ?? (l_parent != null ? l_parent.GetComponent<Character>() : null)) ?? p_base.transform.GetComponent<Character>();
+        Character l_enemy = (ComponentOf<Character>(l_parent != null ? l_parent.parent : null) ?? ComponentOf<Character>(l_parent)) ?? p_base.transform.GetComponent<Character>();
 
         // While the wall is up, only a MiniBaseEnemy can be selected from a base click; a click on
         // the enemy base itself is a click on the wall, handled below.
